@@ -4,21 +4,30 @@ public class ActionButton : MonoBehaviour {
 
     public enum ActionTypes
     {
-        MoveForward,
-        TurnLeft,
-        TurnRight,
-        Sleep,
-        Jump,
-        PickUp,
-        Use,
-        CreateBlock,
-        Algorithm_Main,
-        Algorithm_Proc1,
-        Algorithm_Proc2,
-        Algorithm_Proc3,
-        Algorithm_IF,
-        Algorithm_For, 
-        Null
+        MoveForward = 1,
+        TurnLeft = 2,
+        TurnRight = 3,
+        Sleep = 4,
+        Jump = 5,
+        PickUp = 6,
+        Use = 7,
+        CreateBlock = 8,
+        Algorithm_Main = 0,
+        Algorithm_Proc1 = 9,
+        Algorithm_Proc2 = 10,
+        Algorithm_Proc3 = 11,
+        Algorithm_IF = 13,
+        Algorithm_For = 12, 
+        Null = -1,
+        Action_MOVE = MoveForward,
+        Action_LEFT = TurnLeft,
+        Action_RIGHT = TurnRight,
+        Action_SLEEP = Sleep,
+        Action_JUMP = Jump,
+        Action_TAKE = PickUp,
+        Action_USE = Use,
+        Action_CREATE = CreateBlock,
+        MoveToForward = MoveForward
     }
 
     public ActionTypes ActionType;

@@ -95,6 +95,14 @@ public class Coddy : MonoBehaviour
     /// </summary>
     public int CurrentAction;
     /// <summary>
+    /// Names of CurrentAction values; there is no lift, so no action has the OnLift code.
+    /// </summary>
+    public enum CoddyActions
+    {
+        Sleeping = 4,
+        OnLift = 100
+    }
+    /// <summary>
     /// Index of the running frame in ActionStack; always ActionStack.Count - 1 while running.
     /// </summary>
     private int CurrentStackIndex;

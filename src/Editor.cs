@@ -1423,7 +1423,7 @@ public class Editor: MonoBehaviour
         {
             SelectedBlock = 1002;
         }
-        if (GUI.Button(new Rect(1400, 440, 200, 40), "Зеленый Coddy"))
+        if (GUI.Button(new Rect(1400, 440, 200, 40), "Зеленый Coddy Rotate"))
         {
             if (GameObject.Find("GreenCoddyStart") != null)
             {

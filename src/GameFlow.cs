@@ -67,6 +67,16 @@ public class GameFlow : MonoBehaviour {
 	public bool LevelIsCompleted = false;
 	GameObject LevelCompletedPicture;
 	public int GameFlowState = 0;
+	/// <summary>
+	/// Values of GameFlowState: idle, running, stopped by an error (a finished run ends the same way).
+	/// </summary>
+	public static class GameFlowStates {
+		public const int Init = 0;
+		public const int NormalState = 0;
+		public const int Start = 1;
+		public const int Error = 2;
+		public const int Finish = 2;
+	}
 	public bool LevelIsRestarting = true;
 	public int SelectionActionToWindow = -1;
 	public enum Selected_ControlWindows {

@@ -8,6 +8,11 @@ using System.IO;
 
 public static class ResourcesCache
 {
+    public enum GameFlowStates
+    {
+        Error = GameFlow.GameFlowStates.Error
+    }
+
 	public static bool ResourcesCached = false;
 	public static bool TutorialResourcesCached = false;
 	

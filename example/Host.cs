@@ -1,0 +1,246 @@
+// The host: does Unity's part for the game's scripts and no more. It builds the scenes and prefabs from the
+// project's own components, fires the animation events, turns typed commands into taps and prints what the
+// screen shows. Start: MONO_IOMAP=all mono example/bin/Debug/net48/Host.exe [--editor NAME], from the repository root.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using AppodealAds.Unity.Api;
+using UnityEngine;
+
+public static class Host
+{
+    public const int MenuSceneIndex = 0, GameSceneIndex = 1, EditorSceneIndex = 2;
+    /// <summary>Game time a tap or key press is given to take effect; a drag holds this long before it moves.</summary>
+    public const float Settle = 1f, LongPress = 1f;
+
+    static bool registered;
+    static int soundsShown, adsShown, urlsShown, logsShown;
+
+    public static void Main(string[] args)
+    {
+        if (args.Length == 2 && args[0] == "--editor")
+        {
+            EditorScene.SelectedLevel = args[1];
+            Boot(EditorSceneIndex, null);
+        }
+        else Boot(MenuSceneIndex, null);
+        string line;
+        while (!Application.IsQuitting && (line = Console.ReadLine()) != null)
+        {
+            Console.Write(Do(line));
+            if (line.Trim() == "quit") break;
+        }
+    }
+
+    /// <summary>Fresh engine with every scene and prefab registered, then the given scene loaded.
+    /// dataPath null keeps Application.persistentDataPath as it is (tests pass a folder of their own).</summary>
+    public static void Boot(int scene, string dataPath)
+    {
+        Engine.Reset();
+        Appodeal.Log.Clear();
+        ResetStatics();
+        soundsShown = adsShown = urlsShown = logsShown = 0;
+        if (dataPath != null) Application.persistentDataPath = dataPath;
+        Directory.CreateDirectory(Application.persistentDataPath);
+        if (!registered)
+        {
+            Engine.RegisterScene(MenuSceneIndex, MenuScene.Build);
+            Engine.RegisterScene(GameSceneIndex, GameScene.Build);
+            Engine.RegisterScene(EditorSceneIndex, EditorScene.Build);
+            MenuScene.RegisterPrefabs();
+            GameScene.RegisterPrefabs();
+            EditorScene.RegisterPrefabs();
+            registered = true;
+        }
+        Engine.LoadScene(scene);
+        Engine.Frame();
+    }
+
+    /// <summary>The game's statics as a new process has them: each field back to its default, then its initializer rerun.</summary>
+    static void ResetStatics()
+    {
+        foreach (Type type in typeof(ResourcesCache).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters) continue;
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!field.IsLiteral) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+        }
+    }
+
+    /// <summary>Runs one typed command and returns what it printed.</summary>
+    public static string Do(string line)
+    {
+        string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return "";
+        if (words[0] == "show") return "> show\n" + Show();
+        int scene = Application.loadedLevel;
+        Dictionary<GameObject, string> before = Shown().ToDictionary(o => o, o => o.name);
+        int sounds = AudioSource.Played.Count, ads = Appodeal.Log.Count, urls = Application.OpenedURLs.Count, logs = Engine.Log.Count;
+        StringBuilder sb = new StringBuilder("> " + line.Trim() + "\n");
+        switch (words[0])
+        {
+            case "tap":
+            case "drag":
+                GameObject from = words.Length > 1 ? Find(words[1]) : null, to = words.Length > 2 ? Find(words[2]) : null;
+                if (from == null || (words[0] == "drag" && to == null)) return sb + "  no such object\n";
+                if (!from.activeInHierarchy) sb.AppendLine("  (" + from.name + " is not shown)");
+                if (words[0] == "tap") Tap(from); else Drag(from, to);
+                Engine.Run(Settle);
+                break;
+            case "key":
+                KeyCode key;
+                if (words.Length < 2 || !Enum.TryParse(words[1], true, out key)) return sb + "  no such key\n";
+                Input.PressKey(key);
+                Engine.Run(Settle);
+                break;
+            case "wait":
+                float seconds;
+                if (words.Length < 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) return sb + "  wait SECONDS\n";
+                Engine.Run(seconds);
+                break;
+            case "quit":
+                Application.Quit();
+                break;
+            default:
+                string said = scene == MenuSceneIndex ? MenuScene.Command(words) : scene == GameSceneIndex ? GameScene.Command(words) : EditorScene.Command(words);
+                if (said == null) return sb + "  commands: tap NAME, drag NAME NAME, key NAME, wait SECONDS, show, quit\n";
+                sb.Append(said);
+                break;
+        }
+        if (Application.loadedLevel != scene) sb.AppendLine("  scene " + Application.loadedLevel + " loaded");
+        else
+        {
+            HashSet<GameObject> after = new HashSet<GameObject>(Shown());
+            Counted(sb, "  + ", after.Where(o => !before.ContainsKey(o)).Select(o => o.name));
+            Counted(sb, "  - ", before.Where(o => !after.Contains(o.Key)).Select(o => o.Value));
+        }
+        Events(sb, "  ", sounds, ads, urls, logs);
+        if (Application.IsQuitting) sb.AppendLine("  application quit");
+        return sb.ToString();
+    }
+
+    /// <summary>The screen as text: what is shown, what was heard and asked for since the last show, then the scene's part.</summary>
+    public static string Show()
+    {
+        StringBuilder sb = new StringBuilder("scene " + Application.loadedLevel + ", " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s\n");
+        List<string> keys = new List<string>();
+        Dictionary<string, int> counts = new Dictionary<string, int>();
+        Dictionary<string, string> texts = new Dictionary<string, string>();
+        foreach (GameObject o in Shown())
+        {
+            string scripts = string.Join(", ", o.GetComponents<MonoBehaviour>().Where(IsScript).Select(Describe).ToArray());
+            string key = o.name + (scripts.Length > 0 ? " [" + scripts + "]" : "");
+            if (!counts.ContainsKey(key)) { keys.Add(key); counts[key] = 0; texts[key] = ""; }
+            counts[key]++;
+            TextMesh text = o.GetComponent<TextMesh>();
+            if (text != null && !string.IsNullOrEmpty(text.text)) texts[key] += " \"" + text.text.Replace("\n", " ") + "\"";
+        }
+        foreach (string key in keys) sb.AppendLine("  " + key + (counts[key] > 1 ? " x" + counts[key] : "") + texts[key]);
+        if (BackgroundMusic.instance != null)
+        {
+            AudioSource music = BackgroundMusic.instance.GetComponent<AudioSource>();
+            sb.AppendLine("music: " + (music.clip != null ? music.clip.name : "none") + (music.isPlaying ? " playing" : " stopped")
+                + ", volume " + music.volume.ToString("0.00", CultureInfo.InvariantCulture) + (AudioListener.pause ? ", listener paused" : ""));
+        }
+        Events(sb, "", soundsShown, adsShown, urlsShown, logsShown);
+        soundsShown = AudioSource.Played.Count; adsShown = Appodeal.Log.Count; urlsShown = Application.OpenedURLs.Count; logsShown = Engine.Log.Count;
+        if (Application.loadedLevel == MenuSceneIndex) MenuScene.Show(sb);
+        else if (Application.loadedLevel == GameSceneIndex) GameScene.Show(sb);
+        else EditorScene.Show(sb);
+        return sb.ToString();
+    }
+
+    /// <summary>Active objects that carry a script or show a text, in creation order.</summary>
+    static List<GameObject> Shown()
+    {
+        return Engine.AllObjects().Where(o => o.activeInHierarchy && (o.GetComponents<MonoBehaviour>().Any(IsScript)
+            || (o.GetComponent<TextMesh>() != null && !string.IsNullOrEmpty(o.GetComponent<TextMesh>().text)))).ToList();
+    }
+
+    static bool IsScript(MonoBehaviour c)
+    {
+        return c != null && c.GetType().Assembly == typeof(ResourcesCache).Assembly;
+    }
+
+    static string Describe(MonoBehaviour c)
+    {
+        InterfaceButton button = c as InterfaceButton;
+        return button != null ? "InterfaceButton " + button.InterfaceButtonType : c.GetType().Name;
+    }
+
+    static void Counted(StringBuilder sb, string prefix, IEnumerable<string> names)
+    {
+        foreach (var g in names.GroupBy(n => n))
+            sb.AppendLine(prefix + g.Key + (g.Count() > 1 ? " x" + g.Count() : ""));
+    }
+
+    static void Events(StringBuilder sb, string indent, int sounds, int ads, int urls, int logs)
+    {
+        if (AudioSource.Played.Count > sounds) sb.AppendLine(indent + "sounds: " + string.Join(", ", AudioSource.Played.Skip(sounds).ToArray()));
+        if (Appodeal.Log.Count > ads) sb.AppendLine(indent + "ads: " + string.Join(", ", Appodeal.Log.Skip(ads).ToArray()));
+        foreach (string url in Application.OpenedURLs.Skip(urls)) sb.AppendLine(indent + "url: " + url);
+        foreach (string log in Engine.Log.Skip(logs)) sb.AppendLine(indent + "log: " + log);
+    }
+
+    /// <summary>Press and release the mouse over an object's collider (2D through its camera, 3D through Camera.main or the given camera).</summary>
+    public static void Tap(GameObject target, Camera camera = null)
+    {
+        Input.SetMousePosition(ScreenPoint(target, camera));
+        Input.SetMouseButton(0, true);
+        Engine.Frame();
+        Input.SetMouseButton(0, false);
+        Engine.Frame();
+    }
+
+    /// <summary>Press over one object, hold past the long-press time, move over the other, release.</summary>
+    public static void Drag(GameObject from, GameObject to, Camera camera = null)
+    {
+        Vector3 a = ScreenPoint(from, camera), b = ScreenPoint(to, camera);
+        Input.SetMousePosition(a);
+        Input.SetMouseButton(0, true);
+        Engine.Frame();
+        Engine.Run(LongPress);
+        for (int i = 1; i <= 10; i++)
+        {
+            Input.SetMousePosition(Vector3.Lerp(a, b, i / 10f));
+            Engine.Frame();
+        }
+        Input.SetMouseButton(0, false);
+        Engine.Frame();
+    }
+
+    /// <summary>Where on the screen the object's collider centre is: 3D colliders through the given camera or Camera.main,
+    /// 2D ones through the given camera or the InterfaceCamera.</summary>
+    static Vector3 ScreenPoint(GameObject target, Camera camera)
+    {
+        BoxCollider box = target.GetComponent<BoxCollider>();
+        BoxCollider2D box2D = target.GetComponent<BoxCollider2D>();
+        Vector3 world = target.transform.position;
+        if (box != null && box2D == null)
+        {
+            world = target.transform.TransformPoint(box.center);
+            camera = camera ?? Camera.main;
+        }
+        else
+        {
+            if (box2D != null) world += Vector3.Scale(box2D.offset, target.transform.lossyScale);
+            GameObject ui = GameObject.Find("InterfaceCamera");
+            camera = camera ?? (ui != null ? ui.GetComponent<Camera>() : Camera.main);
+        }
+        Vector3 screen = camera.WorldToScreenPoint(world);
+        return new Vector3(screen.x, screen.y, 0f);
+    }
+
+    /// <summary>The active scene object with that name (GameObject.Find finds active objects only; this finds inactive ones too).
+    /// Where several share the name, the newest shown one wins, else the newest hidden one.</summary>
+    public static GameObject Find(string name)
+    {
+        List<GameObject> all = Engine.AllObjects().Where(o => o.name == name).ToList();
+        return all.LastOrDefault(o => o.activeInHierarchy) ?? all.LastOrDefault();
+    }
+}
