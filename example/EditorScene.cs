@@ -101,10 +101,13 @@ public static class EditorScene
         if (editor == null || editor.CurrentLevel == null) return;
         Level l = editor.CurrentLevel;
         sb.AppendLine("editor: level " + editor.SelectedLevel + (editor.NewLevel ? " (new)" : "") + ", selected block " + editor.SelectedBlock);
+        sb.AppendLine("map (rows j=7..0, columns i=0..7; . vacant, -1 empty floor):");
         for (int k = 0; k < 4; k++)
         {
-            sb.AppendLine("layer k=" + k + " (rows j=7..0, columns i=0..7; . vacant, -1 empty floor):");
-            for (int j = 7; j >= 0; j--)
+            bool vacant = true;
+            for (int i = 0; i < 8; i++) for (int j = 0; j < 8; j++) vacant &= l.Map[i, j, k] == -2;
+            sb.AppendLine(" layer k=" + k + (vacant ? ": vacant" : ":"));
+            for (int j = 7; j >= 0 && !vacant; j--)
             {
                 sb.Append("  j" + j + ":");
                 for (int i = 0; i < 8; i++) sb.Append((l.Map[i, j, k] == -2 ? "." : l.Map[i, j, k].ToString()).PadLeft(4));

@@ -322,7 +322,7 @@ public static class GameScene
             GameObject tile = shown && window.SelectedActionLayout == type ? Under(window, o => o.name == "Algo_" + branch + i) : null;
             bool red = tile != null && tile.GetComponent<SpriteRenderer>().color.g < 0.1f;
             bool lit = tile != null && tile.GetComponentInChildren<Animation>() != null;
-            sb.Append((i > first ? " " : "") + (lit ? "*" : "") + (red ? "!" : "") + (slots[i] >= 0 && slots[i] < Commands.Length ? Commands[slots[i]] : slots[i].ToString()));
+            sb.Append((i > first ? " " : "") + (lit ? "*" : "") + (red ? "!" : "") + (slots[i] == -1 ? "_" : slots[i] > 0 && slots[i] < Commands.Length ? Commands[slots[i]] : slots[i].ToString()));
         }
         sb.Append("]");
     }

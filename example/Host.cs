@@ -18,7 +18,7 @@ public static class Host
     public const float Settle = 1f, LongPress = 1f;
 
     static bool registered;
-    static int soundsShown, adsShown, urlsShown, logsShown;
+    static int soundsShown, adsShown, urlsShown, reportsShown, logsShown;
 
     public static void Main(string[] args)
     {
@@ -29,11 +29,7 @@ public static class Host
         }
         else Boot(MenuSceneIndex, null);
         string line;
-        while (!Application.IsQuitting && (line = Console.ReadLine()) != null)
-        {
-            Console.Write(Do(line));
-            if (line.Trim() == "quit") break;
-        }
+        while (!Application.IsQuitting && (line = Console.ReadLine()) != null) Console.Write(Do(line));
     }
 
     /// <summary>Fresh engine with every scene and prefab registered, then the given scene loaded.
@@ -43,7 +39,7 @@ public static class Host
         Engine.Reset();
         Appodeal.Log.Clear();
         ResetStatics();
-        soundsShown = adsShown = urlsShown = logsShown = 0;
+        soundsShown = adsShown = urlsShown = reportsShown = logsShown = 0;
         if (dataPath != null) Application.persistentDataPath = dataPath;
         Directory.CreateDirectory(Application.persistentDataPath);
         if (!registered)
@@ -79,8 +75,10 @@ public static class Host
         if (words.Length == 0) return "";
         if (words[0] == "show") return "> show\n" + Show();
         int scene = Application.loadedLevel;
-        Dictionary<GameObject, string> before = Shown().ToDictionary(o => o, o => o.name);
-        int sounds = AudioSource.Played.Count, ads = Appodeal.Log.Count, urls = Application.OpenedURLs.Count, logs = Engine.Log.Count;
+        List<GameObject> before = Shown();
+        Dictionary<GameObject, string> names = before.ToDictionary(o => o, o => o.name), texts = before.ToDictionary(o => o, TextOf);
+        Dictionary<GameObject, GameObject[]> above = before.ToDictionary(o => o, Ancestors);
+        int sounds = AudioSource.Played.Count, ads = Appodeal.Log.Count, urls = Application.OpenedURLs.Count, reports = Social.Reported.Count, logs = Engine.Log.Count;
         StringBuilder sb = new StringBuilder("> " + line.Trim() + "\n");
         switch (words[0])
         {
@@ -112,14 +110,22 @@ public static class Host
                 sb.Append(said);
                 break;
         }
-        if (Application.loadedLevel != scene) sb.AppendLine("  scene " + Application.loadedLevel + " loaded");
+        if (Application.loadedLevel != scene)
+        {
+            sb.AppendLine("  scene " + Application.loadedLevel + " loaded");
+            Counted(sb, "  + ", Shown().Where(o => o.GetComponent<InterfacePanel>() != null).Select(o => o.name));
+        }
         else
         {
-            HashSet<GameObject> after = new HashSet<GameObject>(Shown());
-            Counted(sb, "  + ", after.Where(o => !before.ContainsKey(o)).Select(o => o.name));
-            Counted(sb, "  - ", before.Where(o => !after.Contains(o.Key)).Select(o => o.Value));
+            // Only the outermost of what came or went: a panel, not each of its buttons.
+            List<GameObject> after = Shown();
+            HashSet<GameObject> added = new HashSet<GameObject>(after.Where(o => !names.ContainsKey(o)));
+            HashSet<GameObject> gone = new HashSet<GameObject>(before.Except(after));
+            Counted(sb, "  + ", after.Where(o => added.Contains(o) && !Ancestors(o).Any(added.Contains)).Select(o => o.name));
+            Counted(sb, "  - ", before.Where(o => gone.Contains(o) && !above[o].Any(gone.Contains)).Select(o => names[o]));
+            foreach (GameObject o in after.Where(o => names.ContainsKey(o) && TextOf(o) != texts[o])) sb.AppendLine("  ~ " + o.name + " \"" + TextOf(o) + "\"");
         }
-        Events(sb, "  ", sounds, ads, urls, logs);
+        Events(sb, "  ", sounds, ads, urls, reports, logs);
         if (Application.IsQuitting) sb.AppendLine("  application quit");
         return sb.ToString();
     }
@@ -137,8 +143,7 @@ public static class Host
             string key = o.name + (scripts.Length > 0 ? " [" + scripts + "]" : "");
             if (!counts.ContainsKey(key)) { keys.Add(key); counts[key] = 0; texts[key] = ""; }
             counts[key]++;
-            TextMesh text = o.GetComponent<TextMesh>();
-            if (text != null && !string.IsNullOrEmpty(text.text)) texts[key] += " \"" + text.text.Replace("\n", " ") + "\"";
+            if (TextOf(o) != "") texts[key] += " \"" + TextOf(o) + "\"";
         }
         foreach (string key in keys) sb.AppendLine("  " + key + (counts[key] > 1 ? " x" + counts[key] : "") + texts[key]);
         if (BackgroundMusic.instance != null)
@@ -147,8 +152,9 @@ public static class Host
             sb.AppendLine("music: " + (music.clip != null ? music.clip.name : "none") + (music.isPlaying ? " playing" : " stopped")
                 + ", volume " + music.volume.ToString("0.00", CultureInfo.InvariantCulture) + (AudioListener.pause ? ", listener paused" : ""));
         }
-        Events(sb, "", soundsShown, adsShown, urlsShown, logsShown);
-        soundsShown = AudioSource.Played.Count; adsShown = Appodeal.Log.Count; urlsShown = Application.OpenedURLs.Count; logsShown = Engine.Log.Count;
+        Events(sb, "", soundsShown, adsShown, urlsShown, reportsShown, logsShown);
+        soundsShown = AudioSource.Played.Count; adsShown = Appodeal.Log.Count; urlsShown = Application.OpenedURLs.Count; reportsShown = Social.Reported.Count;
+        logsShown = Engine.Log.Count;
         if (Application.loadedLevel == MenuSceneIndex) MenuScene.Show(sb);
         else if (Application.loadedLevel == GameSceneIndex) GameScene.Show(sb);
         else EditorScene.Show(sb);
@@ -158,8 +164,20 @@ public static class Host
     /// <summary>Active objects that carry a script or show a text, in creation order.</summary>
     static List<GameObject> Shown()
     {
-        return Engine.AllObjects().Where(o => o.activeInHierarchy && (o.GetComponents<MonoBehaviour>().Any(IsScript)
-            || (o.GetComponent<TextMesh>() != null && !string.IsNullOrEmpty(o.GetComponent<TextMesh>().text)))).ToList();
+        return Engine.AllObjects().Where(o => o.activeInHierarchy && (o.GetComponents<MonoBehaviour>().Any(IsScript) || TextOf(o) != "")).ToList();
+    }
+
+    static GameObject[] Ancestors(GameObject o)
+    {
+        List<GameObject> up = new List<GameObject>();
+        for (Transform t = o.transform.parent; t != null; t = t.parent) up.Add(t.gameObject);
+        return up.ToArray();
+    }
+
+    static string TextOf(GameObject o)
+    {
+        TextMesh text = o.GetComponent<TextMesh>();
+        return text == null || text.text == null ? "" : text.text.Replace("\n", " ");
     }
 
     static bool IsScript(MonoBehaviour c)
@@ -169,8 +187,10 @@ public static class Host
 
     static string Describe(MonoBehaviour c)
     {
-        InterfaceButton button = c as InterfaceButton;
-        return button != null ? "InterfaceButton " + button.InterfaceButtonType : c.GetType().Name;
+        if (c is InterfaceButton) return "InterfaceButton " + ((InterfaceButton)c).InterfaceButtonType;
+        if (c is SoundButton) return "SoundButton " + (((SoundButton)c).SoundOffPicture.activeSelf ? "off" : "on");
+        if (c is ChangeLanguagePanel) return "ChangeLanguagePanel " + new[] { "En", "Ru", "Ge", "Ukr" }[((ChangeLanguagePanel)c).NewLocalization] + " picked";
+        return c.GetType().Name;
     }
 
     static void Counted(StringBuilder sb, string prefix, IEnumerable<string> names)
@@ -179,11 +199,12 @@ public static class Host
             sb.AppendLine(prefix + g.Key + (g.Count() > 1 ? " x" + g.Count() : ""));
     }
 
-    static void Events(StringBuilder sb, string indent, int sounds, int ads, int urls, int logs)
+    static void Events(StringBuilder sb, string indent, int sounds, int ads, int urls, int reports, int logs)
     {
         if (AudioSource.Played.Count > sounds) sb.AppendLine(indent + "sounds: " + string.Join(", ", AudioSource.Played.Skip(sounds).ToArray()));
         if (Appodeal.Log.Count > ads) sb.AppendLine(indent + "ads: " + string.Join(", ", Appodeal.Log.Skip(ads).ToArray()));
         foreach (string url in Application.OpenedURLs.Skip(urls)) sb.AppendLine(indent + "url: " + url);
+        foreach (string report in Social.Reported.Skip(reports)) sb.AppendLine(indent + "achievement: " + report);
         foreach (string log in Engine.Log.Skip(logs)) sb.AppendLine(indent + "log: " + log);
     }
 

@@ -27,8 +27,8 @@ public static class MenuScene
 
         Transform canvas = new GameObject("Canvas", typeof(RectTransform)).transform;
         canvas.localScale = Vector3.one * 0.01f;
-        RectTransform title = Screen("MovingScene1", canvas, 0f);
-        RectTransform packs = Screen("MovingScene2", canvas, 2032f);
+        RectTransform title = SlidingScreen("MovingScene1", canvas, 0f);
+        RectTransform packs = SlidingScreen("MovingScene2", canvas, 2032f);
         packs.gameObject.AddComponent<BoxCollider2D>();
 
         // The intro: the splash clip ends, the panels open, the title drops, then the buttons come.
@@ -55,6 +55,7 @@ public static class MenuScene
 
         GameObject play = Button("PlayButton", title, 0f, 0.5f, Types.PlayButton, controller, "Play", 0);
         play.GetComponent<InterfaceButton>().CurrentAudioSource = audio;
+        // OpenExit destroys its MainParentObject (the options panel it sits in); here there is none to close.
         GameObject exit = Button("ExitButton", title, 0f, -0.7f, Types.OpenExit, null, "Exit", 0);
         exit.GetComponent<InterfaceButton>().CurrentAudioSource = audio;
         GameObject hint = Make("HintButton", title, 0f, -3f, 0f, typeof(BoxCollider2D), typeof(Animator), typeof(TheHint));
@@ -105,6 +106,7 @@ public static class MenuScene
         menu.MovingScene2 = packs;
         menu.PackContent = strip;
         menu.PackMainText = packTitle;
+        // The title over the level grid when the menu comes back from a level, before any pack is tapped.
         menu.PackTextLangGroup = "UI";
         menu.PackTextLangID = "SelectPack";
         menu.FreeVersionPlayButton = freeVersion;
@@ -201,13 +203,16 @@ public static class MenuScene
         GameObject controller = GameObject.Find("InterfaceController");
         if (controller == null) return;
         MainScreenInterface menu = controller.GetComponent<MainScreenInterface>();
-        sb.AppendLine("menu: " + menu.InterfaceState + (menu.IsPaused ? ", paused" : "") + ", sound " + (ResourcesCache.SoundOn ? "on" : "off")
+        string screen = menu.InterfaceState == MainScreenInterface.InterfaceStates.OpenScene ? "title screen"
+            : menu.InterfaceState == MainScreenInterface.InterfaceStates.OnePackOpenned ? "levels of Pack" + ResourcesCache.SelectionPackIndex
+            : menu.InterfaceState == MainScreenInterface.InterfaceStates.OpenPack_Completed ? "pack list" : "sliding";
+        sb.AppendLine("menu: " + menu.InterfaceState + " (" + screen + ")" + (menu.IsPaused ? ", paused" : "") + ", sound " + (ResourcesCache.SoundOn ? "on" : "off")
             + ", language " + ResourcesCache.AppLocalization.currentLanguage + ", Google Play " + (Social.localUser.authenticated ? "signed in" : "not signed in"));
         sb.AppendLine("packs:" + string.Concat(menu.PackContent.Cast<Transform>().Select(p => " " + p.name
             + (p.Cast<Transform>().Any(c => c.name.StartsWith("PackStars")) ? " (stars)" : "")).ToArray()));
         SelectionLevelCell[] cells = Cells().OrderBy(c => c.LevelNumber).ToArray();
         if (cells.Length > 0)
-            sb.AppendLine("cells of Pack" + ResourcesCache.SelectionPackIndex + ":" + string.Concat(cells.Select(c => " " + c.LevelNumber + " "
+            sb.AppendLine("cells:" + string.Concat(cells.Select(c => " " + c.LevelNumber + " "
                 + (c.LevelCellContent.gameObject.activeSelf ? c.LevelCellContent.sprite.name.Replace("SelectionLevel", "").ToLower() : "open")).ToArray()));
         sb.AppendLine("progress:" + string.Concat(ResourcesCache.CurrentGameProgress.Progress.Select(p => " " + string.Concat(p.Pack.Select(s => s.ToString()).ToArray())).ToArray()));
     }
@@ -217,7 +222,7 @@ public static class MenuScene
         return Engine.AllObjects().Select(o => o.GetComponent<SelectionLevelCell>()).Where(c => c != null).ToArray();
     }
 
-    static RectTransform Screen(string name, Transform canvas, float x)
+    static RectTransform SlidingScreen(string name, Transform canvas, float x)
     {
         RectTransform screen = new GameObject(name, typeof(RectTransform)).GetComponent<RectTransform>();
         screen.SetParent(canvas, false);

@@ -917,6 +917,9 @@ public class Coddy : MonoBehaviour
     private void ErrorInStack() 
     {
         NormalizePosition();
+        // Every caller rejects its slot before advancing the frame's index; stepping past it here
+        // makes RaiseActionPictureError (index - 1) mark that slot.
+        ActionStack[CurrentStackIndex].ActionIndex++;
         RaiseActionPictureError();
         MainFlow.STACK_ERROR();
         StopAllAction();
@@ -1373,8 +1376,7 @@ public class Coddy : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Procedure 2 runs the same way as Procedure 1, except that the step-mode wait happens for
-	/// every slot before the index check.
+	/// Procedure 2 runs the same way as Procedure 1.
 	/// </summary>
 	public IEnumerator StartProc2()
 	{
@@ -1393,7 +1395,7 @@ public class Coddy : MonoBehaviour
             if (MainFlow.GameFlowState == GameFlow.GameFlowStates.Start && !IsWin)
 			{				
 
-                if (MainFlow.TracertyStart)
+                if (MainFlow.TracertyStart && IndexInAlghoritm == ActionStack[CurrentStackIndex].ActionIndex)
                 {
                     NormalizePosition();
                     if (Algo == (byte)ActionButton.ActionTypes.Action_MOVE
@@ -2585,6 +2587,7 @@ public class Coddy : MonoBehaviour
                 }
             }
             CurrentCoddyPosition = TeleportDestination;
+            NewCoddyPosition = TeleportDestination;
             CurrentAction = 0;
             GetComponent<Animator>().SetInteger("CurrentAction", 71);
             GetComponent<Animator>().Play("Teleport", 0, 0.0f);
@@ -2620,6 +2623,7 @@ public class Coddy : MonoBehaviour
                 }
             }
             CurrentCoddyPosition = TeleportDestination;
+            NewCoddyPosition = TeleportDestination;
             CurrentAction = 0;
             GetComponent<Animator>().SetInteger("CurrentAction", 71);
             GetComponent<Animator>().Play("Teleport", 0, 0.0f);

@@ -291,6 +291,7 @@ public class ControlWindow : MonoBehaviour {
 				Proc3_T.GetComponent<ActionButton>().SenderWindow = this;
 				Proc3_T.transform.SetParent(FunctionsPanel_T.transform,false);
 				Proc3_T.GetComponent<ActionButton>().ActionState = ActionButton.ActionStates.WindowSelection;
+				Proc3_T.name = "Proc3_Red";
 				Proc3_T.transform.localPosition = new Vector3(0.70f + (OffsetCreationX * (ButtonCount - 1)),-0.93f,0);
 			}
 			if (MainFlow.CurrentLevel.RedCoddy_IF_A > 1) 
@@ -886,7 +887,7 @@ public class ControlWindow : MonoBehaviour {
 
 				if(MainFlow.Start_IF_B != null)
 				{
-					MainFlow.IfAddPosition = MainFlow.Start_IF_B.transform.localPosition;
+					MainFlow.IfAddPosition = MainFlow.Start_IF_B.transform.position;
 				}
 			}
 		}
@@ -1043,7 +1044,7 @@ public class ControlWindow : MonoBehaviour {
 		string CreatedNameVar = "If_A_";//ovveride if needed
 
 		SelectedAlgorithmList = CoddyControl.IF_A_Algorithm;
-		MainFlow.IfAddPosition = MainFlow.Start_IF_A.transform.localPosition;
+		MainFlow.IfAddPosition = MainFlow.Start_IF_A.transform.position;
 	
 		if (CoddyControl.IF_B_Algorithm.Count != 0) {
 			if (AddMethodPosition.y < MainFlow.Y_IF_Layout) {
@@ -1051,7 +1052,7 @@ public class ControlWindow : MonoBehaviour {
 				CreatedNameVar = "If_B_";
 
 				SelectedAlgorithmList = CoddyControl.IF_B_Algorithm;
-				MainFlow.IfAddPosition = MainFlow.Start_IF_B.transform.localPosition;
+				MainFlow.IfAddPosition = MainFlow.Start_IF_B.transform.position;
 			}
 		}
 

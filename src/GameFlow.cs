@@ -517,7 +517,7 @@ public class GameFlow : MonoBehaviour {
 				TutorialHand.SetActive(ActiveHand);
 				CheckTutorialHands();
 			}
-			if(SelectedLevel == "Pack0/Level10"  && !IsPaused){
+			if(SelectedLevel == "Pack0/Level13"  && !IsPaused){
 				TutorialHand.SetActive(ActiveHand);
 				CheckTutorialHands();
 			}

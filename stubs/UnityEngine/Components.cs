@@ -118,7 +118,7 @@ namespace UnityEngine
         }
         public void Stop()
         {
-            if (clip != null) Played.Add("stop:" + clip.name);
+            if (clip != null && isPlaying) Played.Add("stop:" + clip.name);
             isPlaying = false;
         }
         public void Pause() { isPlaying = false; }

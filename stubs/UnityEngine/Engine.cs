@@ -120,19 +120,19 @@ namespace UnityEngine
                 {
                     Each("FixedUpdate");
                     Physics.StepTriggers();
-                    Resume(c => c.wait is WaitForFixedUpdate);
+                    ResumeCoroutines(c => c.wait is WaitForFixedUpdate);
                 }
                 finally { inFixed = false; }
             }
             RunStarts();
             Each("Update");
-            Resume(ReadyAfterUpdate);
+            ResumeCoroutines(ReadyAfterUpdate);
             RunScheduled();
             Each("LateUpdate");
             GUI.BeginPass();
             Each("OnGUI");
             GUI.EndPass();
-            Resume(c => c.wait is WaitForEndOfFrame);
+            ResumeCoroutines(c => c.wait is WaitForEndOfFrame);
             RunDestroys();
             if (queuedScene.HasValue)
             {
@@ -319,7 +319,7 @@ namespace UnityEngine
             }
         }
 
-        static void Resume(Predicate<Coroutine> ready)
+        static void ResumeCoroutines(Predicate<Coroutine> ready)
         {
             foreach (Coroutine c in coroutines.ToArray())
                 if (!c.done && ready(c)) Step(c);
