@@ -31,30 +31,34 @@ public static class EditorScene
         // EmptyBlock, ErrorBlock and CameraStartPos are art only, left to blank placeholders.
     }
 
+    const string Usage = "  scene 2: cell I J K [right] | gui LABEL | type LABEL|X,Y TEXT\n";
+
     /// <summary>A scene-specific typed command; null when the words are not one of this scene's.</summary>
     public static string Command(string[] words)
     {
         switch (words[0])
         {
             case "cell":   // cell I J K [right]: press over that grid cell, aimed through Camera.main
-                if (words.Length < 4) return "usage: cell I J K [right]\n";
-                return PressCell(int.Parse(words[1]), int.Parse(words[2]), int.Parse(words[3]), words.Length > 4 && words[4] == "right");
+                int i, j, k;
+                if (words.Length < 4 || !int.TryParse(words[1], out i) || !int.TryParse(words[2], out j) || !int.TryParse(words[3], out k)) return Usage;
+                return PressCell(i, j, k, words.Length > 4 && words[4] == "right");
             case "gui":    // gui LABEL: press the OnGUI button with that label
                 string label = string.Join(" ", words.Skip(1));
-                if (!GUI.Drawn.Any(d => d.Kind == "Button" && d.Text == label)) return "no button \"" + label + "\"\n";
+                if (!GUI.Drawn.Any(d => d.Kind == "Button" && d.Text == label)) return "  no button \"" + label + "\"\n";
                 GUI.Press(label);
-                Engine.Frame();
-                return "";
+                break;
             case "type":   // type LABEL|X,Y TEXT: fill the text area under that label, or at that point
-                if (words.Length < 3) return "usage: type LABEL|X,Y TEXT\n";
                 string target = string.Join(" ", words.Skip(1).Take(words.Length - 2));
-                Rect? area = FindTextArea(target);
-                if (area == null) return "no text area at \"" + target + "\"\n";
+                Rect? area = words.Length < 3 ? null : FindTextArea(target);
+                if (area == null) return "  no text area \"" + target + "\"\n";
                 GUI.Type(area.Value.center.x, area.Value.center.y, words[words.Length - 1]);
-                Engine.Frame();
-                return "";
+                break;
+            default:
+                return words[0] == "help" ? Usage : null;
         }
-        return null;
+        Engine.Frame();
+        Engine.Frame();   // the next pass draws the panel as the press or typing left it
+        return "";
     }
 
     /// <summary>Press (left, or right) and release the mouse over the centre of cell (i,j,k)'s collider.</summary>
@@ -71,7 +75,7 @@ public static class EditorScene
         Engine.Frame();
         Input.SetMouseButton(button, false);
         Engine.Frame();
-        return (right ? "right" : "left") + " press over " + what + "\n";
+        return (right ? "  right" : "  left") + " press over " + what + "\n";
     }
 
     static string Describe(GameObject hit)

@@ -9,11 +9,11 @@ public static class GamePrefabs
 {
     /// <summary>Canvas units per unit of the tiles, buttons, windows and panels.</summary>
     public const float Unit = 80f;
-    /// <summary>Where a control window holds its grid and its routine tabs (window units): the scripts park the window at
-    /// y = -537 (canvas units), so its content sits above that.</summary>
-    public static readonly Vector3 LayoutAt = new Vector3(0, 8.6f, 0), TabsAt = new Vector3(0, 10.1f, 0);
-    /// <summary>The control window's drop area (window units): the grid, five rows of four, and one free column to its right.</summary>
-    public static readonly Rect DropArea = new Rect(-0.55f, 1.3f, 7.2f, 7.2f);
+    /// <summary>Where a control window holds its grid and its routine tabs (window units): the scripts park a window at
+    /// (-390, -537) canvas units when shown and at x = 600 when hidden, so its content sits up and right of that, off screen when hidden.</summary>
+    public static readonly Vector3 LayoutAt = new Vector3(3.7f, 8.6f, 0), TabsAt = new Vector3(3.7f, 10.1f, 0);
+    /// <summary>The control window's drop area (window units): the grid, five rows of four.</summary>
+    public static readonly Rect DropArea = new Rect(LayoutAt.x - 0.55f, LayoutAt.y - 7.3f, 6.2f, 7.2f);
 
     public static void Register()
     {
@@ -49,6 +49,7 @@ public static class GamePrefabs
             o.tag = "BreakPoint";
             GameObject face = Child(o, "BreakPointFace", new Vector3(0, 0.91f, 0), typeof(MeshRenderer));
             face.AddComponent<AnimateTiledTexture>().enabled = false;
+            face.GetComponent<AnimateTiledTexture>().Loop = true;
             o.AddComponent<BreakPointBlock>().ChangeTextureObject = face;
             return o;
         });
@@ -95,7 +96,7 @@ public static class GamePrefabs
             Engine.RegisterPrefab("Actions/" + n, () => { GameObject o = new GameObject(n); o.AddComponent<SpriteRenderer>().sprite = Picture(n); return o; });
         }
 
-        Engine.RegisterPrefab("Panels/ActionPanel", () => Panel("ActionPanel", new Vector3(-850, 360, 0)));
+        Engine.RegisterPrefab("Panels/ActionPanel", () => Panel("ActionPanel", new Vector3(-250, 360, 0)));
         Engine.RegisterPrefab("Panels/FunctionsPanel", () => { GameObject o = new GameObject("FunctionsPanel", typeof(RectTransform)); o.transform.position = TabsAt; return o; });
         Engine.RegisterPrefab("Panels/AlgorithmLayoutPanel", () => { GameObject o = new GameObject("AlgorithmLayoutPanel", typeof(RectTransform)); o.transform.position = LayoutAt; return o; });
         Engine.RegisterPrefab("Controls/LevelCompleted", () =>

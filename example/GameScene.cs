@@ -1,7 +1,7 @@
 // The host's game (scene 1): the objects the scene would hold, the prefabs it loads and their animation events.
-// Layout (canvas units, the screen is 1778 x 1000 of them around the centre, as in the menu): action panel along the top left, the
-// robot's control window below it, compile/speed/pause/step down the left edge, restart/skip/replay/options top
-// right; the field fills the screen behind them.
+// Layout (canvas units, the screen is 1778 x 1000 of them around the centre, as in the menu): restart/skip/replay/options
+// top left, compile/speed/pause/step down the left edge, the action panel along the top right with the robot's control
+// window below it; the field fills the screen behind them, its level seen on the left.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,8 +28,8 @@ public static class GameScene
         flow.InterfaceCamera.orthographicSize = 5f;
         GameObject look = new GameObject("CameraLook");
         look.transform.rotation = Quaternion.Euler(350, 0, 0);
-        GameObject eye = GamePrefabs.Child(look, "Main3dCamera", new Vector3(-8, 24, -32), typeof(Camera));
-        eye.transform.localRotation = Quaternion.Euler(38, 12, 0);
+        GameObject eye = GamePrefabs.Child(look, "Main3dCamera", new Vector3(0, 30, -40), typeof(Camera));
+        eye.transform.localRotation = Quaternion.Euler(37, 40, 0);
         eye.tag = "MainCamera";
         flow.CameraLook = look.transform;
         flow.Main3dCamera = eye.GetComponent<Camera>();
@@ -59,10 +59,10 @@ public static class GameScene
         flow.MainTracertyStep = Button(column, "StepButton", new Vector3(-0.93f, -5f, 0), typeof(OpenTracertyButton));
         Pressed(flow.MainTracertyStep, InterfaceButton.InterfaceButtonTypes.CourutineStep, flowObject);
 
-        GameObject top = Ui(canvas, "TopButtons", new Vector3(300, 480, -100), GamePrefabs.Unit);
+        GameObject top = Ui(canvas, "TopButtons", new Vector3(-889, 480, -100), GamePrefabs.Unit);
         GamePrefabs.Text(Pressed(Button(top, "RestartButton", new Vector3(1, -0.88f, 0)), InterfaceButton.InterfaceButtonTypes.FullRestart, null), "Restart");
         flow.SkipButton = GamePrefabs.Text(Pressed(Button(top, "SkipButton", new Vector3(2.489f, -0.88f, 0), typeof(RectTransform)),
-            InterfaceButton.InterfaceButtonTypes.SkipLevelOpenPanel, null), "SkipLevel");
+            InterfaceButton.InterfaceButtonTypes.SkipLevelOpenPanel, flowObject), "SkipLevel");
         flow.ReplayTutorialButton = GamePrefabs.Text(Pressed(Button(top, "ReplayTutorialButton", new Vector3(3.959f, -0.88f, 0), typeof(RectTransform)),
             InterfaceButton.InterfaceButtonTypes.ReplayTutorial, null), "Replay");
         flow.SkipButton.SetActive(false);
@@ -139,7 +139,8 @@ public static class GameScene
             case "drop":
                 GameObject from = words.Length >= 2 && TypeOf(words[1], out type) ? Source(flow, window, type) : null;
                 if (from == null || window == null) return "  no such command button\n";
-                Vector3 to = window.transform.TransformPoint(new Vector3(GamePrefabs.LayoutAt.x + 6.1f, GamePrefabs.LayoutAt.y - 0.9f, 0));
+                int free = window.SelectedAlgorithmList != null ? Math.Max(0, window.SelectedAlgorithmList.IndexOf(-1)) : 0;
+                Vector3 to = window.transform.TransformPoint(GamePrefabs.LayoutAt + new Vector3(0.231f + 1.539f * (free % 4), -0.894f - 1.635f * (free / 4), 0));
                 if (words.Length == 3)
                 {
                     GameObject marker = Under(window, o => o.name == "Start-" + words[2].ToUpperInvariant());
