@@ -418,6 +418,18 @@ public class GameTests : IDisposable
     }
 
     [Fact]
+    public void AnEmptySlotEndsARoutineAndItsCallerGoesOn()
+    {
+        Play(0, 16);
+        MapCoords start = Robot("Blue").CurrentCoddyPosition;
+        Solve("Blue Main=[9,9,9] Proc1=[1]");
+        Run(6);
+        MapCoords end = Robot("Blue").CurrentCoddyPosition;
+        Assert.Equal(3, Math.Abs(end.i - start.i) + Math.Abs(end.j - start.j));
+        Assert.False(Flow.LevelIsCompleted);
+    }
+
+    [Fact]
     public void StepModeTakesOneTapPerCommandInsideProcedures()
     {
         Play(0, 17);
