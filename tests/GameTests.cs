@@ -1,5 +1,5 @@
 // The game's jobs (scene 1), driven as the program drives them: Host.Boot on the menu, then typed commands.
-// Levels and their intended programs are the shipped ones (/work/notes/solutions.md).
+// Levels are the shipped ones, played with their intended programs.
 using System;
 using System.IO;
 using System.Linq;
