@@ -1,4 +1,4 @@
-// The prefabs scene 1's scripts load (shared/inventory/scenes.md §2, §3): robots, level blocks and props, the
+// The prefabs scene 1's scripts load: robots, level blocks and props, the
 // action tiles, the control windows and panels, the level-completed and skip panels and the tutorial.
 // Art-only paths (CoddySelection, CompilationPicture, AlgorithmBackground, ...) are left to placeholders.
 // UI prefabs are laid out in units of Unit canvas units, the way the scripts place tiles and buttons.

@@ -17,7 +17,7 @@ public static class GameScene
         GameObject flowObject = new GameObject("GameFlow", typeof(AudioSource));
         GameFlow flow = flowObject.AddComponent<GameFlow>();
         // Serialized false in the scene: with the default true, FixedUpdate would build a level before the
-        // opening clip's StartLoading has set one (scenes.md §4).
+        // opening clip's StartLoading has set one.
         flow.LevelIsRestarting = false;
         flow.TimeToCreateMethodDuplicate = 0.4f;
 

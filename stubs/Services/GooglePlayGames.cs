@@ -48,6 +48,5 @@ namespace GooglePlayGames.BasicApi
     /// </summary>
     public enum SignInStatus
     {
-        NotAuthenticated
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         List<AnimEvent> events = new List<AnimEvent>();
         public float speed = 1f;
-        public string CurrentState = "Entry";
 
         sealed class AnimEvent { public string param, state, method; public object value; public float delay; }
 
@@ -27,35 +26,28 @@ namespace UnityEngine
         // ---- game side
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) ? Convert.ToInt32(v) : 0; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) ? Convert.ToSingle(v) : 0f; }
-        public void SetBool(string name, bool value) { Set(name, value, false); }
-        public void SetInteger(string name, int value) { Set(name, value, false); }
-        public void SetFloat(string name, float value) { Set(name, value, false); }
-        public void SetTrigger(string name) { Set(name, true, true); }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
+        public void SetBool(string name, bool value) { Set(name, value); }
+        public void SetInteger(string name, int value) { Set(name, value); }
 
         public void Play(string stateName) { Play(stateName, -1, 0f); }
         public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
-            CurrentState = stateName;
             foreach (AnimEvent e in events.ToArray()) if (e.state == stateName) Fire(e, false);
         }
 
-        // Parameters back to their defaults (false / 0), state back to the entry state.
+        // Parameters back to their defaults (false / 0).
         public void Rebind()
         {
             parameters.Clear();
-            CurrentState = "Entry";
         }
 
-        // An event fires when its parameter changes to the declared value (a trigger fires on every SetTrigger).
-        void Set(string name, object value, bool always)
+        // An event fires when its parameter changes to the declared value.
+        void Set(string name, object value)
         {
             object old = parameters.TryGetValue(name, out object o) ? o : (value is bool ? (object)false : 0);
             parameters[name] = value;
-            bool changed = always || !Same(old, value);
-            if (!changed) return;
+            if (Same(old, value)) return;
             foreach (AnimEvent e in events.ToArray()) if (e.param == name && Same(e.value, value)) Fire(e, false);
         }
 
@@ -80,19 +72,11 @@ namespace UnityEngine
         internal override void AfterCopy() { parameters = new Dictionary<string, object>(parameters); }
     }
 
-    public sealed class AnimationClip : Object { }
-
-    // Legacy Animation: remembers what plays.
+    // Legacy Animation: Play and Stop are accepted, nothing is kept.
     public sealed class Animation : Behaviour
     {
-        public AnimationClip clip;
-        public string CurrentClip = "";
-        public bool isPlaying { get; private set; }
-
-        public bool Play() { CurrentClip = clip == null ? "" : clip.name; isPlaying = true; return true; }
-        public bool Play(string animation) { CurrentClip = animation; isPlaying = true; return true; }
-        public void Stop() { isPlaying = false; }
-        internal override void AfterCopy() { isPlaying = false; }
+        public bool Play() { return true; }
+        public void Stop() { }
     }
 
     public sealed class AudioClip : Object { }
@@ -103,8 +87,7 @@ namespace UnityEngine
         public static List<string> Played = new List<string>();
 
         public AudioClip clip;
-        public bool loop, mute;
-        public float pitch = 1f;
+        public bool loop;
         float vol = 1f;
 
         public float volume { get { return vol; } set { vol = Mathf.Clamp01(value); } }
@@ -121,7 +104,6 @@ namespace UnityEngine
             if (clip != null && isPlaying) Played.Add("stop:" + clip.name);
             isPlaying = false;
         }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { if (oneShot != null) Played.Add(oneShot.name); }
         internal override void AfterCopy() { isPlaying = false; }
@@ -130,18 +112,10 @@ namespace UnityEngine
     public sealed class AudioListener : Behaviour
     {
         public static bool pause;
-        public static float volume = 1f;
     }
 
-    public class Texture : Object
-    {
-        public int width = 1, height = 1;
-    }
-    public sealed class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        internal Texture2D() { }
-    }
+    public class Texture : Object { }
+    public sealed class Texture2D : Texture { }
     public sealed class Sprite : Object { }
     public sealed class Shader : Object { }
 
@@ -152,7 +126,6 @@ namespace UnityEngine
         public Texture mainTexture;
         public Shader shader;
 
-        public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             name = source.name; color = source.color; mainTexture = source.mainTexture; shader = source.shader;
@@ -163,14 +136,11 @@ namespace UnityEngine
         public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
         public void SetTextureScale(string propertyName, Vector2 scale) { scales[propertyName] = scale; }
         public Vector2 GetTextureOffset(string propertyName) { return offsets.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.zero; }
-        public Vector2 GetTextureScale(string propertyName) { return scales.TryGetValue(propertyName, out Vector2 v) ? v : Vector2.one; }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
-        public int sortingOrder;
         // Like Unity, the first use gives this renderer its own copy of the shared material.
         bool ownMaterial;
         public Material material
@@ -180,7 +150,6 @@ namespace UnityEngine
                 if (!ownMaterial) { sharedMaterial = sharedMaterial == null ? new Material() : new Material(sharedMaterial); ownMaterial = true; }
                 return sharedMaterial;
             }
-            set { sharedMaterial = value; ownMaterial = true; }
         }
         internal override void AfterCopy() { ownMaterial = false; }
     }
@@ -194,16 +163,9 @@ namespace UnityEngine
     public sealed class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
-        public int fontSize;
-        public float characterSize = 1f;
     }
 
-    public sealed class Light : Behaviour
-    {
-        public Color color = Color.white;
-        public float intensity = 1f;
-    }
+    public sealed class Light : Behaviour { }
 
     public sealed class Canvas : Behaviour { }
 

@@ -56,7 +56,7 @@ namespace UnityEngine
             Log.Clear(); Exceptions.Clear();
             Input.Reset(); Screen.width = 1280; Screen.height = 720;
             Physics.Reset(); GUI.Reset(); PlayerPrefs.Drop();
-            AudioSource.Played.Clear(); AudioListener.pause = false; AudioListener.volume = 1f;
+            AudioSource.Played.Clear(); AudioListener.pause = false;
             RenderSettings.skybox = null;
             Application.Reset(); Social.Reset();
             Random.Reset();
@@ -412,8 +412,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public static class Time
@@ -422,8 +420,6 @@ namespace UnityEngine
         public static float deltaTime { get { return Engine.inFixed ? fixedDeltaTime : Engine.FrameTime; } }
         public static float smoothDeltaTime { get { return Engine.FrameTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return (float)Engine.fixedClock; } }
         public static float realtimeSinceStartup { get { return (float)Engine.clock; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
             public string Kind;   // "Button", "Label" or "TextArea"
             public Rect Rect;
             public string Text;
-            public override string ToString() { return Kind + " " + Rect + " \"" + Text + "\""; }
         }
 
         struct Typing { public Vector2 point; public string text; }

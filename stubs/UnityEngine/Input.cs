@@ -46,7 +46,6 @@ namespace UnityEngine
 
         // ---- game side
         public static Vector3 mousePosition { get { return mouse; } }
-        public static bool GetMouseButton(int button) { return held[button]; }
         public static bool GetMouseButtonDown(int button) { return down[button]; }
         public static bool GetMouseButtonUp(int button) { return up[button]; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
@@ -66,11 +65,9 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
 
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         // First enabled camera on an active object tagged "MainCamera".
         public static Camera main

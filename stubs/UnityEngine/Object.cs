@@ -6,16 +6,9 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum SendMessageOptions { RequireReceiver }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
 
     public class Object
     {
@@ -32,11 +25,8 @@ namespace UnityEngine
         public override bool Equals(object other) { return ReferenceEquals(this, other); }
         public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
-        public int GetInstanceID() { return RuntimeHelpers.GetHashCode(this); }
 
         public static void Destroy(Object obj) { Engine.QueueDestroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { Engine.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
         // Marks the object's root GameObject to survive scene loads.
         public static void DontDestroyOnLoad(Object obj)
@@ -46,18 +36,9 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
-        }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Cloner.Clone(original, null, true, position, rotation);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, true, position, rotation);
         }
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -71,7 +52,6 @@ namespace UnityEngine
             Object[] all = FindObjectsOfType(type);
             return all.Length > 0 ? all[0] : null;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
         // Objects on active scene GameObjects (no assets), in creation order.
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -111,7 +91,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && (tr.parent == null || tr.parent.gameObject.activeInHierarchy); } }
-        public bool CompareTag(string t) { return tagName == t; }
 
         public void SetActive(bool value)
         {
@@ -165,7 +144,6 @@ namespace UnityEngine
 
         // Calls every method of that name on this object's MonoBehaviours (any access modifier).
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool found = false;
@@ -200,12 +178,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.Objects) if (!go.destroyed && go.tagName == tag && go.activeInHierarchy) list.Add(go);
             return list.ToArray();
         }
-        public static GameObject FindWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
     }
 
     public class Component : Object
@@ -216,16 +188,8 @@ namespace UnityEngine
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.tr; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
-        public bool CompareTag(string t) { return owner.CompareTag(t); }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 
         // Engine hooks (lifecycle moments), overridden by the engine's own components.
         internal virtual void EngineAwake() { }
@@ -243,7 +207,6 @@ namespace UnityEngine
             get { return enabledFlag; }
             set { if (enabledFlag != value) { enabledFlag = value; Engine.Refresh(this); } }
         }
-        public bool isActiveAndEnabled { get { return live; } }
 
         internal virtual void EngineEnable() { }
         internal virtual void EngineDisable() { }
@@ -255,18 +218,11 @@ namespace UnityEngine
         internal readonly List<Coroutine> routines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in routines) if (c.routine == routine) c.done = true;
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in routines) c.done = true;
             routines.Clear();
         }
-        public void Invoke(string methodName, float time) { Engine.Schedule(time, owner, methodName, this); }
-        public static void print(object message) { Debug.Log(message); }
 
         internal override void EngineAwake() { Engine.Call(this, "Awake", null); }
         internal override void EngineEnable() { Engine.Call(this, "OnEnable", null); }

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
         public Vector2 offset = Vector2.zero;
         internal virtual bool Contains(Vector2 p) { return false; }
     }
@@ -29,7 +28,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, DefaultRaycastLayers); }
         // Where several colliders hold the point, the lowest world z wins (the first created on a tie).
@@ -74,23 +72,18 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public static class Physics
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         static HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 
         internal static void Reset() { touching.Clear(); }
 
         public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers); }
         // Nearest box first; like Unity, a box that contains the ray's origin is not hit.
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
         {
@@ -104,7 +97,7 @@ namespace UnityEngine
                 if (d >= 0f && d <= maxDistance && (hit.collider == null || d < best))
                 {
                     best = d;
-                    hit = new RaycastHit { collider = col, distance = d, point = ray.GetPoint(d) };
+                    hit = new RaycastHit { collider = col };
                 }
             }
             return hit.collider != null;

@@ -164,17 +164,10 @@ namespace UnityEngine
 
         static void Set(string key, object value) { Values[key] = value; Save(); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
     }
-
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
 
     public static class Application
     {
@@ -199,7 +192,6 @@ namespace UnityEngine
         public static int loadedLevel { get; internal set; }
         public static bool IsQuitting { get; set; }
         public static string bundleIdentifier { get { return "com.example.robots"; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         public static void Quit() { IsQuitting = true; }
         public static void OpenURL(string url) { OpenedURLs.Add(url); }
@@ -210,17 +202,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return true; } }
-    }
-
     public static class SceneManager
     {
         // Loads at the end of the current frame (Engine.Frame).
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Engine.QueueScene(sceneBuildIndex); }
-        public static void LoadScene(int sceneBuildIndex) { Engine.QueueScene(sceneBuildIndex); }
-        public static Scene GetActiveScene() { return new Scene { buildIndex = Application.loadedLevel }; }
     }
 }

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         Vector3 localPos = Vector3.zero, localScl = Vector3.one;
@@ -16,7 +14,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -28,11 +25,8 @@ namespace UnityEngine
             get { return parentTr == null ? localRot : parentTr.rotation * localRot; }
             set { localRot = parentTr == null ? value : Quaternion.Inverse(parentTr.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public Vector3 lossyScale { get { return parentTr == null ? localScl : Vector3.Scale(parentTr.lossyScale, localScl); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         // Local point -> world point, through every parent.
         public Vector3 TransformPoint(Vector3 p)
@@ -45,44 +39,17 @@ namespace UnityEngine
             Vector3 v = parentTr == null ? p : parentTr.InverseTransformPoint(p);
             return Vector3.Scale(Inverse(localScl), Quaternion.Inverse(localRot) * (v - localPos));
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
         static Vector3 Inverse(Vector3 s)
         {
             return new Vector3(s.x == 0f ? 0f : 1f / s.x, s.y == 0f ? 0f : 1f / s.y, s.z == 0f ? 0f : 1f / s.z);
         }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) localRot = localRot * Quaternion.Euler(eulers);
-            else rotation = Quaternion.Euler(eulers) * rotation;
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
         public Transform parent { get { return parentTr; } set { SetParent(value, true); } }
         public Transform root { get { return parentTr == null ? this : parentTr.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentTr == null ? 0 : parentTr.children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (parentTr == null) return;
-            List<Transform> list = parentTr.children;
-            list.Remove(this);
-            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTr) if (t == p) return true; return false; }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
         // As Unity: with worldPositionStays the world position, rotation and scale are kept, else the local values.
         public void SetParent(Transform p, bool worldPositionStays)
         {
