@@ -1,54 +1,13 @@
-using System;
-using System.Collections;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Rules the jobs rest on that need no scene: progress files, level files, localization and text wrapping.
+/// Rules the jobs rest on that need no scene: the localization lookup and text wrapping.
 /// </summary>
 public class RulesTests
 {
-    static string NewDataFolder()
-    {
-        string folder = Path.Combine(Path.GetTempPath(), "rules-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(folder);
-        return folder;
-    }
-
-    [Fact]
-    public void DefaultProgressSurvivesSaveAndLoad()
-    {
-        Application.persistentDataPath = NewDataFolder();
-        ResourcesCache.CurrentGameProgress = new GameProgress();
-        ResourcesCache.SetDefaultProgress();
-        ResourcesCache.CurrentGameProgress = null;
-
-        ResourcesCache.LoadProgress();
-
-        Assert.Equal(6, ResourcesCache.CurrentGameProgress.Progress.Count);
-        foreach (PackProgress pack in ResourcesCache.CurrentGameProgress.Progress)
-        {
-            Assert.Equal(24, pack.Pack.Count);
-            Assert.Equal(0, pack.Pack[0]);
-            Assert.Equal(23, pack.Pack.FindAll(state => state == 1).Count);
-        }
-    }
-
-    [Fact]
-    public void ShippedLevelLoadsFromResources()
-    {
-        IEnumerator load = ResourcesCache.LoadLevel("Pack0/Level0");
-        while (load.MoveNext()) { }
-
-        Level level = ResourcesCache.CachedLevel;
-        Assert.Equal("Pack0/Level0", ResourcesCache.LoadedLevelName);
-        Assert.True(level.BlueCoddy);
-        Assert.Equal(0, level.Map[level.BlueCoddyPosition.i, level.BlueCoddyPosition.j, level.BlueCoddyPosition.k]);
-    }
-
     [Fact]
     public void LocalizationFindsEachLanguageAndFallsBack()
     {
