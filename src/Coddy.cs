@@ -3070,6 +3070,7 @@ public class Coddy : MonoBehaviour
         IsWin = false;
         CoddyCollision = false;
         FoundCycleProcedure = false;
+        ActionStack.Clear();
 
         CurrentAction = 0;
         GetComponent<Animator>().SetBool("Win", false);

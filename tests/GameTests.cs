@@ -405,6 +405,9 @@ public class GameTests : IDisposable
             Assert.Contains("; compile button " + run[4], Host.Show());
             foreach (string shown in run.Skip(5)) Assert.Contains(shown, Host.Show());
         }
+        // The overflow, last above, is reset like the others, though the level has no stars to hold the finish check back.
+        Do("tap CompileButton");
+        Assert.Contains("; compile button CompileButton", Host.Show());
     }
 
     [Fact]
