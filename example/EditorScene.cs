@@ -67,14 +67,9 @@ public static class EditorScene
         Editor editor = Object.FindObjectOfType<Editor>();
         Vector3 centre = editor.GeneratedLevelStartPos + new Vector3(i * 3.5f, k * 1.8f + 0.8664582f, j * 3.5f);
         Vector3 screen = Camera.main.WorldToScreenPoint(centre);
-        int button = right ? 1 : 0;
-        Input.SetMousePosition(screen);
         RaycastHit hit;
         string what = Physics.Raycast(Camera.main.ScreenPointToRay(screen), out hit) ? Describe(hit.collider.gameObject) : "nothing";
-        Input.SetMouseButton(button, true);
-        Engine.Frame();
-        Input.SetMouseButton(button, false);
-        Engine.Frame();
+        Host.Tap(screen, right ? 1 : 0);
         return (right ? "  right" : "  left") + " press over " + what + "\n";
     }
 

@@ -63,20 +63,9 @@ public static class GamePrefabs
             return o;
         });
 
-        Tile("MoveForward", ActionButton.ActionTypes.MoveForward);
-        Tile("TurnLeft", ActionButton.ActionTypes.TurnLeft);
-        Tile("TurnRight", ActionButton.ActionTypes.TurnRight);
-        Tile("Sleep", ActionButton.ActionTypes.Sleep);
-        Tile("Jump", ActionButton.ActionTypes.Jump);
-        Tile("PickUp", ActionButton.ActionTypes.PickUp);
-        Tile("Use", ActionButton.ActionTypes.Use);
-        Tile("CreateBlock", ActionButton.ActionTypes.CreateBlock);
-        Tile("Algorithm_Main", ActionButton.ActionTypes.Algorithm_Main);
-        Tile("Algorithm_Proc1", ActionButton.ActionTypes.Algorithm_Proc1);
-        Tile("Algorithm_Proc2", ActionButton.ActionTypes.Algorithm_Proc2);
-        Tile("Algorithm_Proc3", ActionButton.ActionTypes.Algorithm_Proc3);
-        Tile("Algorithm_IF", ActionButton.ActionTypes.Algorithm_IF);
-        Tile("Algorithm_For", ActionButton.ActionTypes.Algorithm_For);
+        foreach (string name in new[] { "MoveForward", "TurnLeft", "TurnRight", "Sleep", "Jump", "PickUp", "Use", "CreateBlock",
+            "Algorithm_Main", "Algorithm_Proc1", "Algorithm_Proc2", "Algorithm_Proc3", "Algorithm_IF", "Algorithm_For" })
+            Tile(name);
         Engine.RegisterPrefab("Actions/CicleFor", () => Ordered(Button("CicleFor", new Vector2(1.2f, 1.3f), typeof(CicleFor))));
         Engine.RegisterPrefab("Actions/IF_A", () => Ordered(Button("IF_A", new Vector2(1.2f, 1.3f), typeof(StartIfButton))));
         Engine.RegisterPrefab("Actions/IF_B", () => Ordered(Button("IF_B", new Vector2(1.2f, 1.3f), typeof(StartIfButton))));
@@ -86,7 +75,6 @@ public static class GamePrefabs
         {
             GameObject o = new GameObject("CreateBlockCount");
             o.AddComponent<CreatedBlockCount>().CountText = Child(o, "Count", Vector3.zero, typeof(TextMesh)).GetComponent<TextMesh>();
-            o.GetComponent<CreatedBlockCount>().CountText.text = "";
             return o;
         });
         foreach (string name in new[] { "CompileButton", "DebugButton", "ErrorButton", "StackErrorButton", "NormalSpeed", "FastSpeed",
@@ -103,8 +91,7 @@ public static class GamePrefabs
         {
             GameObject o = Panel("LevelCompleted", new Vector3(0, 0, -300), typeof(Animator));
             Text(Child(o, "LevelCompletedText", new Vector3(0, 1.5f, 0)), "LevelCompleted");
-            GameObject next = Text(Button("PlayNextLevel", new Vector2(2.4f, 1.2f), typeof(InterfaceButton)), "Next");
-            Place(next, o, new Vector3(0, -1, -1), 8).GetComponent<InterfaceButton>().InterfaceButtonType = InterfaceButton.InterfaceButtonTypes.PlayNextLevel;
+            PanelButton(o, "PlayNextLevel", "Next", new Vector3(0, -1, -1), InterfaceButton.InterfaceButtonTypes.PlayNextLevel, null);
             return o;
         });
         Engine.RegisterPrefab("Panels/SkipLevelPanel", () =>
@@ -113,8 +100,8 @@ public static class GamePrefabs
             o.GetComponent<Animator>().OnParameter("ClosePanel", true, "DestroyPanel", 0.3f);
             Text(Child(o, "SkipLevelTitle", new Vector3(0, 2.2f, 0)), "SkipLevel");
             Text(Child(o, "SkipLevelText", new Vector3(0, 1, 0)), "SkipLevelText");
-            PanelButton(o, "SkipLevelOK", "Ok", new Vector3(-1.5f, -1, -1), InterfaceButton.InterfaceButtonTypes.SkipLevelOK);
-            PanelButton(o, "CloseButton", "Close", new Vector3(1.5f, -1, -1), InterfaceButton.InterfaceButtonTypes.CloseButton);
+            PanelButton(o, "SkipLevelOK", "Ok", new Vector3(-1.5f, -1, -1), InterfaceButton.InterfaceButtonTypes.SkipLevelOK, o);
+            PanelButton(o, "CloseButton", "Close", new Vector3(1.5f, -1, -1), InterfaceButton.InterfaceButtonTypes.CloseButton, o);
             return o;
         });
         Engine.RegisterPrefab("TutorialObject", () =>
@@ -128,7 +115,6 @@ public static class GamePrefabs
             tutorial.TutorialPic1 = Child(o, "TutorialPic1", new Vector3(-330, 0, 0), typeof(SpriteRenderer));
             tutorial.TutorialPic2 = Child(o, "TutorialPic2", new Vector3(330, 0, 0), typeof(SpriteRenderer));
             tutorial.TutorialText = Child(o, "TutorialText", new Vector3(0, 250, 0), typeof(TextMesh));
-            tutorial.TutorialText.GetComponent<TextMesh>().text = "";
             tutorial.TutorialText.AddComponent<LocText>().LangGroup = "";
             tutorial.TutorialText.AddComponent<MultilineText>().MaxLength = 40;
             GameObject skip = Text(Child(o, "SkipTutorialButton", new Vector3(480, -290, -10), typeof(SkipTutorialButton)), "Skip");
@@ -185,9 +171,10 @@ public static class GamePrefabs
         return prop;
     }
 
-    /// <summary>An action tile or routine tab: ActionButton of that type, collider, order and the Deleted clip's event.</summary>
-    static void Tile(string name, ActionButton.ActionTypes type)
+    /// <summary>An action tile or routine tab: ActionButton of the type it is named after, collider, order and the Deleted clip's event.</summary>
+    static void Tile(string name)
     {
+        ActionButton.ActionTypes type = (ActionButton.ActionTypes)Enum.Parse(typeof(ActionButton.ActionTypes), name);
         Engine.RegisterPrefab("Actions/" + name, () =>
         {
             GameObject o = Ordered(Button(name, new Vector2(1.4f, 1.3f), typeof(ActionButton)));
@@ -229,11 +216,19 @@ public static class GamePrefabs
         return o;
     }
 
-    static void PanelButton(GameObject panel, string name, string text, Vector3 at, InterfaceButton.InterfaceButtonTypes type)
+    /// <summary>A labelled button of a panel, on layer 8 with the panels.</summary>
+    static void PanelButton(GameObject panel, string name, string text, Vector3 at, InterfaceButton.InterfaceButtonTypes type, GameObject parent)
     {
-        InterfaceButton button = Place(Text(Button(name, new Vector2(2.4f, 1.2f), typeof(InterfaceButton)), text), panel, at, 8).GetComponent<InterfaceButton>();
-        button.InterfaceButtonType = type;
-        button.MainParentObject = panel;
+        Place(Text(Pressed(Button(name, new Vector2(2.4f, 1.2f)), type, parent), text), panel, at, 8);
+    }
+
+    /// <summary>Makes the object an InterfaceButton of that type; parent is its MainParentObject (null: it finds GameFlow by name).</summary>
+    public static GameObject Pressed(GameObject button, InterfaceButton.InterfaceButtonTypes type, GameObject parent)
+    {
+        InterfaceButton pressed = button.AddComponent<InterfaceButton>();
+        pressed.InterfaceButtonType = type;
+        pressed.MainParentObject = parent;
+        return button;
     }
 
     static GameObject Window(string name)
@@ -246,12 +241,12 @@ public static class GamePrefabs
         return o;
     }
 
-    /// <summary>A text of the UI group of the localizations.</summary>
-    public static GameObject Text(GameObject o, string id)
+    /// <summary>A text of the localizations: that id of that group (UI unless given).</summary>
+    public static GameObject Text(GameObject o, string id, string group = "UI")
     {
         if (o.GetComponent<TextMesh>() == null) o.AddComponent<TextMesh>();
         LocText text = o.AddComponent<LocText>();
-        text.LangGroup = "UI";
+        text.LangGroup = group;
         text.LangID = id;
         return o;
     }

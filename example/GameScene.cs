@@ -55,19 +55,19 @@ public static class GameScene
         speed.GetComponent<IncreseTimeButton>().MainFlow = flow;
         flow.MainIncreseTimeButton = speed.GetComponent<IncreseTimeButton>();
         flow.MainTracertyPause = Button(column, "PauseButton", new Vector3(-0.93f, -3.5f, 0), typeof(OpenTracertyButton));
-        Pressed(flow.MainTracertyPause, InterfaceButton.InterfaceButtonTypes.CourutinePause, flowObject);
+        GamePrefabs.Pressed(flow.MainTracertyPause, InterfaceButton.InterfaceButtonTypes.CourutinePause, flowObject);
         flow.MainTracertyStep = Button(column, "StepButton", new Vector3(-0.93f, -5f, 0), typeof(OpenTracertyButton));
-        Pressed(flow.MainTracertyStep, InterfaceButton.InterfaceButtonTypes.CourutineStep, flowObject);
+        GamePrefabs.Pressed(flow.MainTracertyStep, InterfaceButton.InterfaceButtonTypes.CourutineStep, flowObject);
 
         GameObject top = Ui(canvas, "TopButtons", new Vector3(-889, 480, -100), GamePrefabs.Unit);
-        GamePrefabs.Text(Pressed(Button(top, "RestartButton", new Vector3(1, -0.88f, 0)), InterfaceButton.InterfaceButtonTypes.FullRestart, null), "Restart");
-        flow.SkipButton = GamePrefabs.Text(Pressed(Button(top, "SkipButton", new Vector3(2.489f, -0.88f, 0), typeof(RectTransform)),
+        GamePrefabs.Text(GamePrefabs.Pressed(Button(top, "RestartButton", new Vector3(1, -0.88f, 0)), InterfaceButton.InterfaceButtonTypes.FullRestart, null), "Restart");
+        flow.SkipButton = GamePrefabs.Text(GamePrefabs.Pressed(Button(top, "SkipButton", new Vector3(2.489f, -0.88f, 0), typeof(RectTransform)),
             InterfaceButton.InterfaceButtonTypes.SkipLevelOpenPanel, flowObject), "SkipLevel");
-        flow.ReplayTutorialButton = GamePrefabs.Text(Pressed(Button(top, "ReplayTutorialButton", new Vector3(3.959f, -0.88f, 0), typeof(RectTransform)),
+        flow.ReplayTutorialButton = GamePrefabs.Text(GamePrefabs.Pressed(Button(top, "ReplayTutorialButton", new Vector3(3.959f, -0.88f, 0), typeof(RectTransform)),
             InterfaceButton.InterfaceButtonTypes.ReplayTutorial, null), "Replay");
         flow.SkipButton.SetActive(false);
         flow.ReplayTutorialButton.SetActive(false);
-        GamePrefabs.Text(Pressed(Button(top, "ButtonOptions", new Vector3(5.4f, -0.88f, 0)), InterfaceButton.InterfaceButtonTypes.OptionsPanelOpen, flowObject), "Options");
+        GamePrefabs.Text(GamePrefabs.Pressed(Button(top, "ButtonOptions", new Vector3(5.4f, -0.88f, 0)), InterfaceButton.InterfaceButtonTypes.OptionsPanelOpen, flowObject), "Options");
 
         flow.TracertyText = Ui(canvas, "TracertyText", new Vector3(0, 300, -100), 1, typeof(Animation));
         flow.TracertyText.SetActive(false);
@@ -94,21 +94,14 @@ public static class GameScene
         return GamePrefabs.Place(GamePrefabs.Button(name, new Vector2(1.4f, 1.3f), parts), parent, at, 0);
     }
 
-    static GameObject Pressed(GameObject button, InterfaceButton.InterfaceButtonTypes type, GameObject parent)
-    {
-        InterfaceButton pressed = button.AddComponent<InterfaceButton>();
-        pressed.InterfaceButtonType = type;
-        pressed.MainParentObject = parent;
-        return button;
-    }
-
     /// <summary>Engine.RegisterPrefab for every prefab path this scene's scripts load.</summary>
     public static void RegisterPrefabs()
     {
         GamePrefabs.Register();
     }
 
-    static GameFlow Flow()
+    /// <summary>The scene's GameFlow; null when scene 1 is not loaded.</summary>
+    public static GameFlow Flow()
     {
         GameObject o = GameObject.Find("GameFlow");
         return o != null ? o.GetComponent<GameFlow>() : null;
@@ -153,7 +146,7 @@ public static class GameScene
                     if (at == null || (words[2] != "before" && words[2] != "after")) return "  no such slot\n";
                     to = at.transform.position + Vector3.right * (words[2] == "before" ? -0.4f : 0.4f) * at.transform.lossyScale.x;
                 }
-                DragTo(flow, from, to);
+                Host.Drag(Host.ScreenPoint(from), Host.ScreenPoint(to, flow.InterfaceCamera));
                 break;
             case "loop":
                 GameObject loop = window != null ? Under(window, o => o.GetComponent<CicleFor>() != null) : null;
@@ -166,23 +159,23 @@ public static class GameScene
                 break;
             case "turn":
                 float dx, dy;
-                if (words.Length != 3 || !Number(words[1], out dx) || !Number(words[2], out dy)) return Usage;
+                if (words.Length != 3 || !Host.Number(words[1], out dx) || !Host.Number(words[2], out dy)) return Usage;
                 Vector3 a = new Vector3(960, 420, 0), b = a + new Vector3(dx, dy, 0);
                 Input.SetMousePosition(a);
                 Input.SetMouseButton(0, true);
-                Move(a, b);
+                Host.Move(a, b);
                 Input.SetMouseButton(0, false);
                 Engine.Frame();
                 break;
             case "wheel":
                 float v;
-                if (words.Length != 2 || !Number(words[1], out v)) return Usage;
+                if (words.Length != 2 || !Host.Number(words[1], out v)) return Usage;
                 Input.SetAxis("Mouse ScrollWheel", v);
                 Engine.Frame();
                 break;
             case "pinch":
                 float spread;
-                if (words.Length != 2 || !Number(words[1], out spread)) return Usage;
+                if (words.Length != 2 || !Host.Number(words[1], out spread)) return Usage;
                 Input.SetTouches(Finger(0, 600 - spread / 2, -spread / 2), Finger(1, 680 + spread / 2, spread / 2));
                 Engine.Frame();
                 Input.SetTouches();
@@ -192,11 +185,6 @@ public static class GameScene
         }
         Engine.Run(Host.Settle);
         return "";
-    }
-
-    static bool Number(string word, out float value)
-    {
-        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
     }
 
     static Touch Finger(int id, float x, float dx)
@@ -231,36 +219,7 @@ public static class GameScene
 
     static GameObject Under(Component root, Func<GameObject, bool> match)
     {
-        return Engine.AllObjects().LastOrDefault(o => o.activeInHierarchy && match(o) && Within(o.transform, root.transform));
-    }
-
-    static bool Within(Transform t, Transform root)
-    {
-        for (; t != null; t = t.parent) if (t == root) return true;
-        return false;
-    }
-
-    /// <summary>Host.Drag to a point: press on the button, hold past the long-press time, move, release.</summary>
-    static void DragTo(GameFlow flow, GameObject from, Vector3 world)
-    {
-        Vector3 a = flow.InterfaceCamera.WorldToScreenPoint(from.transform.position), b = flow.InterfaceCamera.WorldToScreenPoint(world);
-        a.z = b.z = 0;
-        Input.SetMousePosition(a);
-        Input.SetMouseButton(0, true);
-        Engine.Frame();
-        Engine.Run(Host.LongPress);
-        Move(a, b);
-        Input.SetMouseButton(0, false);
-        Engine.Frame();
-    }
-
-    static void Move(Vector3 a, Vector3 b)
-    {
-        for (int i = 1; i <= 10; i++)
-        {
-            Input.SetMousePosition(Vector3.Lerp(a, b, i / 10f));
-            Engine.Frame();
-        }
+        return Engine.AllObjects().LastOrDefault(o => o.activeInHierarchy && match(o) && o.transform.IsChildOf(root.transform));
     }
 
     static readonly string[] Commands = { "_", "Move", "Left", "Right", "Sleep", "Jump", "PickUp", "Use", "Create", "Proc1", "Proc2", "Proc3", "For", "IF" };

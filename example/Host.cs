@@ -98,7 +98,7 @@ public static class Host
                 break;
             case "wait":
                 float seconds;
-                if (words.Length < 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) return sb + "  wait SECONDS\n";
+                if (words.Length < 2 || !Number(words[1], out seconds)) return sb + "  wait SECONDS\n";
                 Engine.Run(seconds);
                 break;
             case "quit":
@@ -134,18 +134,9 @@ public static class Host
     public static string Show()
     {
         StringBuilder sb = new StringBuilder("scene " + Application.loadedLevel + ", " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s\n");
-        List<string> keys = new List<string>();
-        Dictionary<string, int> counts = new Dictionary<string, int>();
-        Dictionary<string, string> texts = new Dictionary<string, string>();
-        foreach (GameObject o in Shown())
-        {
-            string scripts = string.Join(", ", o.GetComponents<MonoBehaviour>().Where(IsScript).Select(Describe).ToArray());
-            string key = o.name + (scripts.Length > 0 ? " [" + scripts + "]" : "");
-            if (!counts.ContainsKey(key)) { keys.Add(key); counts[key] = 0; texts[key] = ""; }
-            counts[key]++;
-            if (TextOf(o) != "") texts[key] += " \"" + TextOf(o) + "\"";
-        }
-        foreach (string key in keys) sb.AppendLine("  " + key + (counts[key] > 1 ? " x" + counts[key] : "") + texts[key]);
+        foreach (var same in Shown().GroupBy(Entry))
+            sb.AppendLine("  " + same.Key + (same.Count() > 1 ? " x" + same.Count() : "")
+                + string.Concat(same.Select(TextOf).Where(t => t != "").Select(t => " \"" + t + "\"").ToArray()));
         if (BackgroundMusic.instance != null)
         {
             AudioSource music = BackgroundMusic.instance.GetComponent<AudioSource>();
@@ -174,10 +165,18 @@ public static class Host
         return up.ToArray();
     }
 
-    static string TextOf(GameObject o)
+    /// <summary>The object's text as one line; "" when it shows none.</summary>
+    public static string TextOf(GameObject o)
     {
         TextMesh text = o.GetComponent<TextMesh>();
         return text == null || text.text == null ? "" : text.text.Replace("\n", " ");
+    }
+
+    /// <summary>How `show` lists an object: its name and its scripts.</summary>
+    static string Entry(GameObject o)
+    {
+        string scripts = string.Join(", ", o.GetComponents<MonoBehaviour>().Where(IsScript).Select(Describe).ToArray());
+        return o.name + (scripts.Length > 0 ? " [" + scripts + "]" : "");
     }
 
     static bool IsScript(MonoBehaviour c)
@@ -208,53 +207,74 @@ public static class Host
         foreach (string log in Engine.Log.Skip(logs)) sb.AppendLine(indent + "log: " + log);
     }
 
-    /// <summary>Press and release the mouse over an object's collider (2D through its camera, 3D through Camera.main or the given camera).</summary>
-    public static void Tap(GameObject target, Camera camera = null)
+    /// <summary>Press and release the mouse over an object's collider.</summary>
+    public static void Tap(GameObject target)
     {
-        Input.SetMousePosition(ScreenPoint(target, camera));
-        Input.SetMouseButton(0, true);
+        Tap(ScreenPoint(target));
+    }
+
+    /// <summary>Press and release a mouse button (0 left, 1 right) at a screen point.</summary>
+    public static void Tap(Vector3 screen, int button = 0)
+    {
+        Input.SetMousePosition(screen);
+        Input.SetMouseButton(button, true);
         Engine.Frame();
-        Input.SetMouseButton(0, false);
+        Input.SetMouseButton(button, false);
         Engine.Frame();
     }
 
     /// <summary>Press over one object, hold past the long-press time, move over the other, release.</summary>
-    public static void Drag(GameObject from, GameObject to, Camera camera = null)
+    public static void Drag(GameObject from, GameObject to)
     {
-        Vector3 a = ScreenPoint(from, camera), b = ScreenPoint(to, camera);
+        Drag(ScreenPoint(from), ScreenPoint(to));
+    }
+
+    /// <summary>Press at screen point a, hold past the long-press time, move to b, release.</summary>
+    public static void Drag(Vector3 a, Vector3 b)
+    {
         Input.SetMousePosition(a);
         Input.SetMouseButton(0, true);
         Engine.Frame();
         Engine.Run(LongPress);
+        Move(a, b);
+        Input.SetMouseButton(0, false);
+        Engine.Frame();
+    }
+
+    /// <summary>The mouse from a to b in ten frames, buttons as they are.</summary>
+    public static void Move(Vector3 a, Vector3 b)
+    {
         for (int i = 1; i <= 10; i++)
         {
             Input.SetMousePosition(Vector3.Lerp(a, b, i / 10f));
             Engine.Frame();
         }
-        Input.SetMouseButton(0, false);
-        Engine.Frame();
     }
 
-    /// <summary>Where on the screen the object's collider centre is: 3D colliders through the given camera or Camera.main,
-    /// 2D ones through the given camera or the InterfaceCamera.</summary>
-    static Vector3 ScreenPoint(GameObject target, Camera camera)
+    /// <summary>Where on the screen the object's collider centre is: 3D colliders through Camera.main,
+    /// 2D ones through the InterfaceCamera (Camera.main when there is none).</summary>
+    public static Vector3 ScreenPoint(GameObject target)
     {
         BoxCollider box = target.GetComponent<BoxCollider>();
         BoxCollider2D box2D = target.GetComponent<BoxCollider2D>();
+        if (box != null && box2D == null) return ScreenPoint(target.transform.TransformPoint(box.center), Camera.main);
         Vector3 world = target.transform.position;
-        if (box != null && box2D == null)
-        {
-            world = target.transform.TransformPoint(box.center);
-            camera = camera ?? Camera.main;
-        }
-        else
-        {
-            if (box2D != null) world += Vector3.Scale(box2D.offset, target.transform.lossyScale);
-            GameObject ui = GameObject.Find("InterfaceCamera");
-            camera = camera ?? (ui != null ? ui.GetComponent<Camera>() : Camera.main);
-        }
+        if (box2D != null) world += Vector3.Scale(box2D.offset, target.transform.lossyScale);
+        GameObject ui = GameObject.Find("InterfaceCamera");
+        return ScreenPoint(world, ui != null ? ui.GetComponent<Camera>() : Camera.main);
+    }
+
+    /// <summary>A world point on the screen as that camera sees it (depth dropped).</summary>
+    public static Vector3 ScreenPoint(Vector3 world, Camera camera)
+    {
         Vector3 screen = camera.WorldToScreenPoint(world);
         return new Vector3(screen.x, screen.y, 0f);
+    }
+
+    /// <summary>A typed number, read the same whatever the culture.</summary>
+    public static bool Number(string word, out float value)
+    {
+        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
     }
 
     /// <summary>The active scene object with that name (GameObject.Find finds active objects only; this finds inactive ones too).

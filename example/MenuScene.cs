@@ -47,7 +47,7 @@ public static class MenuScene
         GameObject options = Button("OptionsButton", canvas, 7.8f, 4.3f, Types.OptionsPanelOpen, controller, "Options", 0);
         GameObject googlePlay = Make("GooglePlusButton", canvas, -7.8f, -4.3f, 0f, typeof(BoxCollider2D), typeof(GPSController), typeof(GPSButton));
         Clickable(googlePlay, 2.6f);
-        Label(googlePlay, "UI", "GooglePlay");
+        GamePrefabs.Text(googlePlay, "GooglePlay");
         GPSButton gps = googlePlay.GetComponent<GPSButton>();
         gps.ParentObject = googlePlay.GetComponent<GPSController>();
         gps.InterfaceCamera = camera;
@@ -61,15 +61,15 @@ public static class MenuScene
         GameObject hint = Make("HintButton", title, 0f, -3f, 0f, typeof(BoxCollider2D), typeof(Animator), typeof(TheHint));
         hint.layer = 8;
         hint.GetComponent<BoxCollider2D>().size = new Vector2(10f, 1.8f);
-        Label(hint, "UI", "Hint");
+        GamePrefabs.Text(hint, "Hint");
         hint.GetComponent<Animator>().OnState("Entry", "SetHint");
         hint.GetComponent<Animator>().OnParameter("NewHint", true, "SetHint", 0.5f);
         GameObject hintText = Make("HintText", hint.transform, 0f, -0.5f, 0f);
-        Label(hintText, "Hints", "Hint_0").AddComponent<MultilineText>().MaxLength = 40;
+        GamePrefabs.Text(hintText, "Hint_0", "Hints").AddComponent<MultilineText>().MaxLength = 40;
         hint.GetComponent<TheHint>().HintText = hintText;
         foreach (GameObject o in new[] { options, googlePlay, play, exit, hint }) o.SetActive(false);
 
-        GameObject packTitle = Label(Make("PackMainText", packs, 0f, 4.3f, 0f), "UI", "SelectPack");
+        GameObject packTitle = GamePrefabs.Text(Make("PackMainText", packs, 0f, 4.3f, 0f), "SelectPack");
         RectTransform strip = Make("PackContent", packs, 0f, 0.01f, 3.3f, typeof(RectTransform)).GetComponent<RectTransform>();
         GameObject moverObject = Make("PackMover", packs, 0f, 0f, 5f, typeof(RectTransform), typeof(BoxCollider2D));
         moverObject.layer = 11;
@@ -86,7 +86,7 @@ public static class MenuScene
             select.InterfaceController = menu;
             select.MoverParent = mover;
             select.PackIndex = i < 6 ? i : -1;
-            select.PackLabel = Label(Make("PackLabel", pack.transform, 0f, -0.8f, -0.1f), "Packs", i < 6 ? "Pack" + i : "GetFull");
+            select.PackLabel = GamePrefabs.Text(Make("PackLabel", pack.transform, 0f, -0.8f, -0.1f), i < 6 ? "Pack" + i : "GetFull", "Packs");
             select.PackLabel.AddComponent<MultilineText>().MaxLength = 12;
             if (i == 6) pack.AddComponent<GetFullVersion>().InterfaceController = menu;
         }
@@ -120,7 +120,7 @@ public static class MenuScene
             GameObject panel = Panel("OptionsOpenPanel", "Options");
             GameObject sound = Make("SoundButton", panel.transform, 0f, 0.9f, 0f, typeof(BoxCollider2D));
             Clickable(sound, 3f);
-            Label(sound, "UI", "Sound");
+            GamePrefabs.Text(sound, "Sound");
             sound.AddComponent<SoundButton>().SoundOffPicture = Make("SoundOffPicture", sound.transform, 1.8f, 0f, 0f);
             Button("OpenLanguagePanel", panel.transform, 0f, -0.1f, Types.OpenLanguagePanel, panel, "Language", 8);
             Button("OpenExit", panel.transform, 0f, -1.1f, Types.OpenExit, panel, "Exit", 0);
@@ -150,7 +150,7 @@ public static class MenuScene
         Engine.RegisterPrefab("Panels/FaceBookPanel", () => Offer("FaceBookPanel", "Community", "CommunityText", "GotoFacebook", Types.GotoFacebook, "Community", 8));
         Engine.RegisterPrefab("TutorialsHands/ChangeLanguageHere", () =>
         {
-            GameObject hand = Label(new GameObject("ChangeLanguageHere"), "UI", "ChangeLanguageHere");
+            GameObject hand = GamePrefabs.Text(new GameObject("ChangeLanguageHere"), "ChangeLanguageHere");
             hand.transform.localPosition = new Vector3(600f, 330f, -100f);
             hand.transform.localScale = Vector3.one * 100f;
             return hand;
@@ -169,7 +169,6 @@ public static class MenuScene
             SelectionLevelCell level = cell.AddComponent<SelectionLevelCell>();
             level.LevelCellContent = Make("LevelCellContent", cell.transform, 0f, 0f, -0.02f, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
             level.LevelCellText = Make("LevelCellText", cell.transform, 0f, 0f, -0.04f, typeof(TextMesh)).GetComponent<TextMesh>();
-            level.LevelCellText.text = "";
             return cell;
         });
         Engine.RegisterPrefab("Controls/PackStars", () => new GameObject("PackStars"));
@@ -190,7 +189,7 @@ public static class MenuScene
     {
         int number;
         if (words.Length != 2 || words[0] != "cell" || !int.TryParse(words[1], out number)) return null;
-        SelectionLevelCell cell = Cells().FirstOrDefault(c => c.LevelNumber == number);
+        SelectionLevelCell cell = Cell(number);
         if (cell == null) return "  no level cell " + number + " shown (cell N taps level N of the open pack)\n";
         Host.Tap(cell.gameObject);
         Engine.Run(Host.Settle);
@@ -222,6 +221,12 @@ public static class MenuScene
         return Engine.AllObjects().Select(o => o.GetComponent<SelectionLevelCell>()).Where(c => c != null).ToArray();
     }
 
+    /// <summary>The level cell showing level N (1..24) of the open pack; null when there is none.</summary>
+    public static SelectionLevelCell Cell(int number)
+    {
+        return Cells().FirstOrDefault(c => c.LevelNumber == number);
+    }
+
     static RectTransform SlidingScreen(string name, Transform canvas, float x)
     {
         RectTransform screen = new GameObject(name, typeof(RectTransform)).GetComponent<RectTransform>();
@@ -241,15 +246,6 @@ public static class MenuScene
         return o;
     }
 
-    static GameObject Label(GameObject o, string group, string id)
-    {
-        (o.GetComponent<TextMesh>() ?? o.AddComponent<TextMesh>()).text = "";
-        LocText text = o.AddComponent<LocText>();
-        text.LangGroup = group;
-        text.LangID = id;
-        return o;
-    }
-
     /// <summary>The Clicked clip's event clears the flag again.</summary>
     static void Clickable(GameObject o, float width)
     {
@@ -262,10 +258,7 @@ public static class MenuScene
         GameObject o = Make(name, parent, x, y, 0f, typeof(BoxCollider2D));
         o.layer = layer;
         Clickable(o, 2f);
-        InterfaceButton button = o.AddComponent<InterfaceButton>();
-        button.InterfaceButtonType = type;
-        button.MainParentObject = main;
-        return Label(o, "UI", labelId);
+        return GamePrefabs.Text(GamePrefabs.Pressed(o, type, main), labelId);
     }
 
     /// <summary>A popup root: it pauses the screen while it exists; its ClosePanel clip ends in DestroyPanel.</summary>
@@ -273,7 +266,7 @@ public static class MenuScene
     {
         GameObject panel = new GameObject(name, typeof(RectTransform), typeof(InterfacePanel), typeof(Animator));
         panel.GetComponent<Animator>().OnParameter("ClosePanel", true, "DestroyPanel", 0.3f);
-        Label(Make("Title", panel.transform, 0f, 2f, 0f), "UI", titleId);
+        GamePrefabs.Text(Make("Title", panel.transform, 0f, 2f, 0f), titleId);
         return panel;
     }
 
@@ -288,7 +281,7 @@ public static class MenuScene
     static GameObject Offer(string name, string titleId, string textId, string buttonName, Types type, string labelId, int layer)
     {
         GameObject panel = Panel(name, titleId);
-        Label(Make("Text", panel.transform, 0f, 1f, 0f), "UI", textId).AddComponent<MultilineText>().MaxLength = 40;
+        GamePrefabs.Text(Make("Text", panel.transform, 0f, 1f, 0f), textId).AddComponent<MultilineText>().MaxLength = 40;
         Button(buttonName, panel.transform, -1.6f, -1f, type, panel, labelId, layer);
         Button("CloseButton", panel.transform, 1.6f, -1f, Types.CloseButton, panel, "Close", 8);
         return Popup(panel);

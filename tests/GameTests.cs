@@ -67,13 +67,13 @@ public class GameTests : IDisposable
         return said;
     }
 
-    static GameFlow Flow { get { return GameObject.Find("GameFlow").GetComponent<GameFlow>(); } }
+    static GameFlow Flow { get { return GameScene.Flow(); } }
 
     static Coddy Robot(string colour) { return GameObject.Find(colour + "Coddy").GetComponent<Coddy>(); }
 
     static bool ShowsTutorialText(int step)
     {
-        return ResourcesCache.AppLocalization.GetLocTest("Pack0_Level0", "Tutorial_" + step) == Host.Find("TutorialText").GetComponent<TextMesh>().text.Replace('\n', ' ');
+        return ResourcesCache.AppLocalization.GetLocTest("Pack0_Level0", "Tutorial_" + step) == Host.TextOf(Host.Find("TutorialText"));
     }
 
     /// <summary>As a player types a routine in: robot, tab, loop count, then commands tapped (calls dragged from their tabs,

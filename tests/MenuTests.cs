@@ -27,7 +27,7 @@ public class MenuTests : IDisposable
 
     static string Text(string name)
     {
-        return Host.Find(name).GetComponent<TextMesh>().text.Replace("\n", " ");
+        return Host.TextOf(Host.Find(name));
     }
 
     static string Loc(string file, string group, string id)
@@ -44,7 +44,7 @@ public class MenuTests : IDisposable
 
     static SelectionLevelCell Cell(int number)
     {
-        return Engine.AllObjects().Select(o => o.GetComponent<SelectionLevelCell>()).First(c => c != null && c.LevelNumber == number);
+        return MenuScene.Cell(number);
     }
 
     /// <summary>Progress as the game keeps it, saved where the next start reads it.</summary>
