@@ -86,7 +86,7 @@ public static class EditorScene
         var areas = GUI.Drawn.Where(d => d.Kind == "TextArea").Select(d => d.Rect).ToList();
         string[] xy = target.Split(',');
         float x, y;
-        if (xy.Length == 2 && float.TryParse(xy[0], out x) && float.TryParse(xy[1], out y))
+        if (xy.Length == 2 && Host.Number(xy[0], out x) && Host.Number(xy[1], out y))
             return areas.Where(r => r.Contains(new Vector2(x, y))).Select(r => (Rect?)r).FirstOrDefault();
         var label = GUI.Drawn.FirstOrDefault(d => d.Kind == "Label" && d.Text == target);
         if (label == null) return null;
