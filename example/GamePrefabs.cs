@@ -135,6 +135,8 @@ public static class GamePrefabs
     static GameObject Robot(string colour)
     {
         GameObject o = new GameObject(colour + "Coddy", typeof(Animator), typeof(AudioSource));
+        o.GetComponent<Animator>().OnState("Entry", "SetStayAnim", 2f);
+        o.GetComponent<Animator>().OnParameter("Selected", true, "Unselect", 0.5f);
         Coddy coddy = o.AddComponent<Coddy>();
         coddy.CoddyType = (Coddy.CoddyTypes)Enum.Parse(typeof(Coddy.CoddyTypes), colour);
         coddy.SelectionRootObject = Child(o, "SelectionRoot", Vector3.zero);
@@ -234,6 +236,7 @@ public static class GamePrefabs
     static GameObject Window(string name)
     {
         GameObject o = new GameObject(name, typeof(RectTransform), typeof(ControlWindow));
+        o.GetComponent<ControlWindow>().SelectedActionLayout = ActionButton.ActionTypes.Null;
         o.transform.localScale = Vector3.one * Unit;
         BoxCollider2D box = o.AddComponent<BoxCollider2D>();
         box.size = DropArea.size;

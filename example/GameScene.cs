@@ -73,7 +73,9 @@ public static class GameScene
         flow.TracertyText.SetActive(false);
         flow.BackgroundPanels = Ui(canvas, "BackgroundPanels", Vector3.zero, 1, typeof(Animator), typeof(GameScenePanels));
         flow.BackgroundPanels.GetComponent<GameScenePanels>().MainFlow = flow;
+        flow.BackgroundPanels.GetComponent<Animator>().OnState("Entry", "PlaySoundOpen");
         flow.BackgroundPanels.GetComponent<Animator>().OnState("Entry", "StartLoading", 0.5f);
+        flow.BackgroundPanels.GetComponent<Animator>().OnParameter("BacktoMainScene", true, "PlaySoundOpen");
         flow.BackgroundPanels.GetComponent<Animator>().OnParameter("BacktoMainScene", true, "LoadMainScene", 0.5f);
 
         flow.AllStars = new GameObject("AllStars");

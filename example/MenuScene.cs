@@ -38,7 +38,11 @@ public static class MenuScene
         GameObject bottom = Make("BottomAnimPanel", canvas, 0f, -3f, 1f, typeof(Animator));
         GameObject splash = Make("AnimSplashLogo", canvas, 0f, 0f, 0.5f, typeof(Animator), typeof(MainSceneAnimationEvents));
         splash.GetComponent<Animator>().OnState("Entry", "SplashLogoAnimCompleted", 2f);
-        GameObject mainText = Make("AnimMainText", title, 0f, 2.5f, 0f, typeof(Animator), typeof(MainSceneAnimationEvents));
+        GameObject mainText = Make("AnimMainText", title, 0f, 2.5f, 0f, typeof(Animator), typeof(MainSceneAnimationEvents), typeof(SpriteRenderer));
+        LocPic picture = mainText.AddComponent<LocPic>();
+        picture.En = GamePrefabs.Picture("MainText_En");
+        picture.Ru = GamePrefabs.Picture("MainText_Ru");
+        picture.Ge = GamePrefabs.Picture("MainText_Ge");
         mainText.GetComponent<Animator>().OnParameter("DropDownText", true, "EnableAllButtons", 1f);
         foreach (GameObject o in new[] { top, splash, mainText }) o.GetComponent<MainSceneAnimationEvents>().AnimationController = menu;
 
@@ -207,7 +211,9 @@ public static class MenuScene
             : menu.InterfaceState == MainScreenInterface.InterfaceStates.OpenPack_Completed ? "pack list" : "sliding";
         sb.AppendLine("menu: " + menu.InterfaceState + " (" + screen + ")" + (menu.IsPaused ? ", paused" : "") + ", sound " + (ResourcesCache.SoundOn ? "on" : "off")
             + ", language " + ResourcesCache.AppLocalization.currentLanguage + ", Google Play " + (Social.localUser.authenticated ? "signed in" : "not signed in"));
-        sb.AppendLine("packs:" + string.Concat(menu.PackContent.Cast<Transform>().Select(p => " " + p.name
+        Sprite picture = menu.AnimMainText.GetComponent<SpriteRenderer>().sprite;
+        sb.AppendLine("title picture " + (picture != null ? picture.name : "none"));
+        sb.AppendLine("packs at x " + Mathf.RoundToInt(menu.PackContent.localPosition.x) + ":" + string.Concat(menu.PackContent.Cast<Transform>().Select(p => " " + p.name
             + (p.Cast<Transform>().Any(c => c.name.StartsWith("PackStars")) ? " (stars)" : "")).ToArray()));
         SelectionLevelCell[] cells = Cells().OrderBy(c => c.LevelNumber).ToArray();
         if (cells.Length > 0)

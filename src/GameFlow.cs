@@ -476,7 +476,7 @@ public class GameFlow : MonoBehaviour {
 				}
 				// Picks the hand clip for this tutorial step. Later checks override earlier ones:
 				// 4 when both lists have no -1 entry, otherwise 3 when Proc1 has none, otherwise
-				// based on Proc1's first two entries.
+				// based on Proc1's first two entries on the Proc1 tab, and 0 off it.
 				if(SelectedLevel == "Pack0/Level13" && !IsPaused){
 					if(ActiveControlWindow.SelectedActionLayout != ActionButton.ActionTypes.Algorithm_Proc1){
 						TutorialHand.GetComponent<Animator>().SetInteger("ClipNumber",0);
@@ -487,7 +487,7 @@ public class GameFlow : MonoBehaviour {
 					if(BlueCoddy.GetComponent<Coddy>().Proc1Algorithm[0] == (int)ActionButton.ActionTypes.MoveToForward){
 						TutorialHand.GetComponent<Animator>().SetInteger("ClipNumber",2);
 					}
-					else{
+					else if(ActiveControlWindow.SelectedActionLayout == ActionButton.ActionTypes.Algorithm_Proc1){
 						TutorialHand.GetComponent<Animator>().SetInteger("ClipNumber",1);
 						
 					}

@@ -106,14 +106,14 @@ public class InterfaceButton : MonoBehaviour
         this.CompilationPause();
     }
 
-    /// <summary>
-    /// The click sound here ignores ResourcesCache.SoundOn, unlike every other button.
-    /// </summary>
     public void BackButtonClick()
     {
         this.GetComponent<Animator>().SetBool("Clicked", true);
         this.BackButtonClicked();
-        this.CurrentAudioSource.PlayOneShot(ResourcesCache.Click);
+        if (ResourcesCache.SoundOn)
+        {
+            this.CurrentAudioSource.PlayOneShot(ResourcesCache.Click);
+        }
     }
 
     private void Update()
@@ -159,12 +159,6 @@ public class InterfaceButton : MonoBehaviour
                     Collider2D hit = Physics2D.OverlapPoint(new Vector2(worldPoint.x, worldPoint.y));
                     if (hit != null && hit.GetComponent<Collider2D>().gameObject == this.gameObject)
                     {
-                        if (ResourcesCache.SoundOn)
-                        {
-                            // The restart sound plays on every hit even while a restart is already
-                            // running; only the click and the restart itself are guarded.
-                            this.MainFlow.GetComponent<AudioSource>().PlayOneShot(ResourcesCache.ReCreateLevel);
-                        }
                         this.GetComponent<Animator>().SetBool("Clicked", true);
                         // Skipping while LevelIsRestarting keeps repeated taps from starting a
                         // second restart over the first.
@@ -172,6 +166,7 @@ public class InterfaceButton : MonoBehaviour
                         {
                             if (ResourcesCache.SoundOn)
                             {
+                                this.MainFlow.GetComponent<AudioSource>().PlayOneShot(ResourcesCache.ReCreateLevel);
                                 this.CurrentAudioSource.PlayOneShot(ResourcesCache.Click);
                             }
                             this.MainFlow.RestartControlPanels();
@@ -301,6 +296,7 @@ public class InterfaceButton : MonoBehaviour
                         {
                             Destroy(this.MainFlow.TutorialHand);
                         }
+                        this.CheckCompileRestarting();
                         this.MainFlow.RestartControlPanels();
                         this.MainFlow.RestartLevel("Pack" + ResourcesCache.SelectionPackIndex.ToString() + "/Level" + ResourcesCache.SelectionLevelIndex.ToString());
                         this.MainParentObject.GetComponent<Animator>().SetBool("ClosePanel", true);

@@ -50,6 +50,20 @@ public class PackMover : MonoBehaviour
 		}
 		
 		
+		// While panning, the content follows the pointer's x, in its own local units.
+		if(_Panning == true)
+		{
+			Vector3 Current_Position = InterfaceController.InterfaceCamera.ScreenToWorldPoint(Input.mousePosition);
+			EndMovePoint = new Vector2 (Current_Position.x, 0);
+			if(EndMovePoint.x != StartMovePoint.x)
+			{
+				NewSliderPosition.x += (EndMovePoint.x - StartMovePoint.x) / PackContent.parent.lossyScale.x;
+				StartMovePoint = EndMovePoint;
+				IsMove = true;
+				MovieTowardsCamera = true;
+			}
+		}
+		
 		if(Input.GetMouseButtonUp(0))
 		{
 			SetMovieTowards();
@@ -82,8 +96,6 @@ public class PackMover : MonoBehaviour
 			}
 			else
 			{
-				// This reads the field, which MoveSlider never writes because it declares a local
-				// of the same name.
 				if(MovingVectorDistance > 0.1f)
 				{
 					MovieTowardsCamera = true;
@@ -104,7 +116,7 @@ public class PackMover : MonoBehaviour
 			NewSliderPosition.x = MaxX + XOffset;
 		}
 		
-		float MovingVectorDistance = Vector2.Distance(OldSliderPosition,NewSliderPosition);
+		MovingVectorDistance = Vector2.Distance(OldSliderPosition,NewSliderPosition);
 		// The step is 6 times the remaining distance per second, so motion slows as it nears the
 		// target.
 		PackContent.localPosition = Vector2.MoveTowards(OldSliderPosition, NewSliderPosition, Time.smoothDeltaTime*6*MovingVectorDistance);

@@ -183,6 +183,12 @@ public class GameTests : IDisposable
             Run(6);
             Assert.True(Flow.LevelIsCompleted, level + "\n" + Host.Show());
         }
+
+        // Red's window never opened and red has run no command when blue builds beside it.
+        Play(5, 16);
+        Solve("Blue Main=[1,6,3,8,2,1,1]");
+        Run(8);
+        Assert.True(Robot("Blue").IsWin);
     }
 
     [Fact]
@@ -288,13 +294,16 @@ public class GameTests : IDisposable
         Assert.Contains("Blue robot at 3,2,1 facing 0", screen);
         Assert.Contains("Main [_ _ _ _]", screen);
 
-        Do("tap SkipButton");
+        Do("action MoveForward", "tap CompileButton", "tap SkipButton");
         Assert.Contains("SkipLevelOK [InterfaceButton SkipLevelOK, LocText] \"OK\"", Host.Show());
         Do("tap SkipLevelOK", "wait 3");
         Assert.Contains("level Pack0/Level5: idle;", Host.Show());
         Assert.Equal(ProgressState.Skipped, State(0, 4));
         Assert.Equal(DateTime.Now.ToString("dd.MM.yyyy"), PlayerPrefs.GetString("LastSkipUse"));
         Assert.DoesNotContain("SkipButton", Host.Show());
+        Do("action MoveForward");
+        Run(1);
+        Assert.Contains("Blue robot at 4,3,0", Host.Show());
 
         Do("tap ButtonOptions", "tap OpenExit");
         string back = Do("tap ExitFromScene", "wait 1");
@@ -448,6 +457,8 @@ public class GameTests : IDisposable
     {
         Play(0, 13, true);
         for (int step = 0; step < 7; step++) Do("tutorial");
+        Do("tap Proc1_Blue", "tap Main_Blue");
+        Assert.Contains("hand ActionHand2(Clone) clip 0", Host.Show());
         Enter("Blue", "Proc1", "MoveForward TurnRight MoveForward TurnLeft");
         Assert.Contains("hand ActionHand2(Clone) clip 3", Host.Show());
         Enter("Blue", "Main", "Proc1 Proc1 Proc1");

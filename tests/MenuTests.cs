@@ -105,6 +105,10 @@ public class MenuTests : IDisposable
         Start();
         Host.Do("tap PlayButton");
         Assert.Equal(MainScreenInterface.InterfaceStates.OpenPack_Completed, Menu.InterfaceState);
+        Host.Do("drag Pack3 Pack2");
+        Assert.Contains("packs at x -520:", Host.Show());
+        Host.Do("wait 1");
+        Assert.Equal(MainScreenInterface.InterfaceStates.OpenPack_Completed, Menu.InterfaceState);
         Assert.Equal(Loc("English", "Packs", "Pack1"), Host.Find("Pack1").GetComponentInChildren<TextMesh>().text);
         Host.Do("tap Pack1");
         Assert.Equal(Loc("English", "Packs", "Pack1"), Text("PackMainText"));
@@ -155,6 +159,7 @@ public class MenuTests : IDisposable
         Host.Do("tap CloseButton");
         Assert.Null(GameObject.Find("OppenedPanel"));
         Assert.False(Menu.IsPaused);
+        Assert.DoesNotContain("sounds:", Host.Do("tap BackButton"));
 
         Start();
         Assert.True(AudioListener.pause);

@@ -249,6 +249,7 @@ namespace UnityEngine
                 if (result is IEnumerator routine && mb.owner.activeInHierarchy) StartCoroutine(mb, routine);
             }
             catch (TargetInvocationException e) { LogException(e.InnerException ?? e); }
+            catch (Exception e) { LogException(e); }
             return true;
         }
 

@@ -3,12 +3,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
 
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver }
-
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 
     public class Object
     {
@@ -282,7 +281,8 @@ namespace UnityEngine
             return go;
         }
 
-        // The game's scripts: public or [SerializeField] instance fields. The engine's own components: all their fields.
+        // The game's scripts: public instance fields, a null one of a [Serializable] class given a new instance, as Unity's
+        // serializer does. The engine's own components: all their fields.
         static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
         {
             bool engineType = false;
@@ -292,12 +292,19 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
                                               | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
                 {
-                    if (!engineType && (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))))
+                    if (!engineType && (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic))
                         continue;
-                    f.SetValue(dst, MapValue(f.GetValue(src), map));
+                    f.SetValue(dst, MapValue(f.GetValue(src), map) ?? (engineType ? null : Serialized(f.FieldType)));
                 }
             }
             dst.AfterCopy();
+        }
+
+        // Strings, arrays and engine objects stay null; a List gets an empty one, other classes their fields' defaults.
+        static object Serialized(Type type)
+        {
+            if (!type.IsClass || !type.IsSerializable || type == typeof(string) || type.IsArray) return null;
+            return type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : FormatterServices.GetUninitializedObject(type);
         }
 
         static object MapValue(object value, Dictionary<Object, Object> map)
