@@ -24,13 +24,6 @@ public static class EditorScene
         editor.NewLevel = !File.Exists(Path.Combine(Resources.Root, "Levels/" + SelectedLevel + ".bytes"));
     }
 
-    /// <summary>Engine.RegisterPrefab for every prefab path this scene's scripts load.</summary>
-    public static void RegisterPrefabs()
-    {
-        // The editor's blocks, robots, stars and creatable blocks are the game's prefabs (GameScene.RegisterPrefabs);
-        // EmptyBlock, ErrorBlock and CameraStartPos are art only, left to blank placeholders.
-    }
-
     const string Usage = "  scene 2: cell I J K [right] | gui LABEL | type LABEL|X,Y TEXT\n";
 
     /// <summary>A scene-specific typed command; null when the words are not one of this scene's.</summary>
@@ -54,7 +47,7 @@ public static class EditorScene
                 GUI.Type(area.Value.center.x, area.Value.center.y, words[words.Length - 1]);
                 break;
             default:
-                return words[0] == "help" ? Usage : null;
+                return null;
         }
         Engine.Frame();
         Engine.Frame();   // the next pass draws the panel as the press or typing left it

@@ -77,12 +77,8 @@ public static class GamePrefabs
             o.AddComponent<CreatedBlockCount>().CountText = Child(o, "Count", Vector3.zero, typeof(TextMesh)).GetComponent<TextMesh>();
             return o;
         });
-        foreach (string name in new[] { "CompileButton", "DebugButton", "ErrorButton", "StackErrorButton", "NormalSpeed", "FastSpeed",
-            "For_1", "For_2", "For_3", "For_4", "For_5" })
-        {
-            string n = name;
-            Engine.RegisterPrefab("Actions/" + n, () => { GameObject o = new GameObject(n); o.AddComponent<SpriteRenderer>().sprite = Picture(n); return o; });
-        }
+        Pictures("Actions", "CompileButton", "DebugButton", "ErrorButton", "StackErrorButton", "NormalSpeed", "FastSpeed",
+            "For_1", "For_2", "For_3", "For_4", "For_5");
 
         Engine.RegisterPrefab("Panels/ActionPanel", () => Panel("ActionPanel", new Vector3(-250, 360, 0)));
         Engine.RegisterPrefab("Panels/FunctionsPanel", () => { GameObject o = new GameObject("FunctionsPanel", typeof(RectTransform)); o.transform.position = TabsAt; return o; });
@@ -94,16 +90,8 @@ public static class GamePrefabs
             PanelButton(o, "PlayNextLevel", "Next", new Vector3(0, -1, -1), InterfaceButton.InterfaceButtonTypes.PlayNextLevel, null);
             return o;
         });
-        Engine.RegisterPrefab("Panels/SkipLevelPanel", () =>
-        {
-            GameObject o = Panel("SkipLevelPanel", new Vector3(0, 0, -350), typeof(Animator), typeof(InterfacePanel));
-            o.GetComponent<Animator>().OnParameter("ClosePanel", true, "DestroyPanel", 0.3f);
-            Text(Child(o, "SkipLevelTitle", new Vector3(0, 2.2f, 0)), "SkipLevel");
-            Text(Child(o, "SkipLevelText", new Vector3(0, 1, 0)), "SkipLevelText");
-            PanelButton(o, "SkipLevelOK", "Ok", new Vector3(-1.5f, -1, -1), InterfaceButton.InterfaceButtonTypes.SkipLevelOK, o);
-            PanelButton(o, "CloseButton", "Close", new Vector3(1.5f, -1, -1), InterfaceButton.InterfaceButtonTypes.CloseButton, o);
-            return o;
-        });
+        Engine.RegisterPrefab("Panels/SkipLevelPanel", () => MenuScene.Offer("SkipLevelPanel", "SkipLevel", "SkipLevelText", "SkipLevelOK",
+            InterfaceButton.InterfaceButtonTypes.SkipLevelOK, "Ok", 8));
         Engine.RegisterPrefab("TutorialObject", () =>
         {
             GameObject o = new GameObject("TutorialObject", typeof(RectTransform));
@@ -197,10 +185,27 @@ public static class GamePrefabs
     {
         GameObject o = new GameObject(name, typeof(SpriteRenderer));
         o.GetComponent<SpriteRenderer>().sprite = Picture(name);
-        o.AddComponent<BoxCollider2D>().size = size;
-        o.AddComponent<Animator>().OnParameter("Clicked", true, "ClickedRelease", 0.1f);
+        Clickable(o, size);
         foreach (Type part in parts) o.AddComponent(part);
         return o;
+    }
+
+    /// <summary>A box collider of that size and the Clicked clip, whose event clears the flag again.</summary>
+    public static GameObject Clickable(GameObject o, Vector2 size)
+    {
+        (o.GetComponent<BoxCollider2D>() ?? o.AddComponent<BoxCollider2D>()).size = size;
+        (o.GetComponent<Animator>() ?? o.AddComponent<Animator>()).OnParameter("Clicked", true, "ClickedRelease", 0.1f);
+        return o;
+    }
+
+    /// <summary>Prefabs that only hold a picture: FOLDER/NAME, a sprite named NAME.</summary>
+    public static void Pictures(string folder, params string[] names)
+    {
+        foreach (string name in names)
+        {
+            string n = name;
+            Engine.RegisterPrefab(folder + "/" + n, () => { GameObject o = new GameObject(n); o.AddComponent<SpriteRenderer>().sprite = Picture(n); return o; });
+        }
     }
 
     public static Sprite Picture(string name)

@@ -61,7 +61,7 @@ public static class GameScene
 
         GameObject top = Ui(canvas, "TopButtons", new Vector3(-889, 480, -100), GamePrefabs.Unit);
         GamePrefabs.Text(GamePrefabs.Pressed(Button(top, "RestartButton", new Vector3(1, -0.88f, 0)), InterfaceButton.InterfaceButtonTypes.FullRestart, null), "Restart");
-        flow.SkipButton = GamePrefabs.Text(GamePrefabs.Pressed(Button(top, "SkipButton", new Vector3(2.489f, -0.88f, 0), typeof(RectTransform)),
+        flow.SkipButton = GamePrefabs.Text(GamePrefabs.Pressed(Button(top, "SkipButton", new Vector3(2.489f, -0.88f, 0)),
             InterfaceButton.InterfaceButtonTypes.SkipLevelOpenPanel, flowObject), "SkipLevel");
         flow.ReplayTutorialButton = GamePrefabs.Text(GamePrefabs.Pressed(Button(top, "ReplayTutorialButton", new Vector3(3.959f, -0.88f, 0), typeof(RectTransform)),
             InterfaceButton.InterfaceButtonTypes.ReplayTutorial, null), "Replay");
@@ -96,12 +96,6 @@ public static class GameScene
         return GamePrefabs.Place(GamePrefabs.Button(name, new Vector2(1.4f, 1.3f), parts), parent, at, 0);
     }
 
-    /// <summary>Engine.RegisterPrefab for every prefab path this scene's scripts load.</summary>
-    public static void RegisterPrefabs()
-    {
-        GamePrefabs.Register();
-    }
-
     /// <summary>The scene's GameFlow; null when scene 1 is not loaded.</summary>
     public static GameFlow Flow()
     {
@@ -134,15 +128,23 @@ public static class GameScene
             case "drop":
                 GameObject from = words.Length >= 2 && TypeOf(words[1], out type) ? Source(flow, window, type) : null;
                 if (from == null || window == null) return "  no such command button\n";
-                int free = window.SelectedAlgorithmList != null ? Math.Max(0, window.SelectedAlgorithmList.IndexOf(-1)) : 0;
-                Vector3 to = window.transform.TransformPoint(GamePrefabs.LayoutAt + new Vector3(0.231f + 1.539f * (free % 4), -0.894f - 1.635f * (free / 4), 0));
-                if (words.Length == 3)
+                Vector3 to;
+                if (words.Length == 2)
+                {
+                    // The free slot's background cell, the window's cells in the order they were drawn.
+                    int free = Math.Max(0, window.SelectedAlgorithmList.IndexOf(-1));
+                    GameObject cell = Engine.AllObjects().Where(o => o.activeInHierarchy && o.name == "AlgorithmBackground(Clone)"
+                        && o.transform.IsChildOf(window.transform)).ElementAtOrDefault(free);
+                    if (cell == null) return "  no free slot shown\n";
+                    to = cell.transform.position;
+                }
+                else if (words.Length == 3)
                 {
                     GameObject marker = Under(window, o => o.name == "Start-" + words[2].ToUpperInvariant());
                     if (marker == null) return "  no IF branch " + words[2] + " shown\n";
                     to = marker.transform.position;
                 }
-                else if (words.Length > 3)
+                else
                 {
                     GameObject at = Slot(window, words, 3);
                     if (at == null || (words[2] != "before" && words[2] != "after")) return "  no such slot\n";
@@ -183,7 +185,7 @@ public static class GameScene
                 Input.SetTouches();
                 break;
             default:
-                return words[0] == "help" ? Usage : null;
+                return null;
         }
         Engine.Run(Host.Settle);
         return "";

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -41,15 +40,13 @@ public static class Host
         ResetStatics();
         soundsShown = adsShown = urlsShown = reportsShown = logsShown = 0;
         if (dataPath != null) Application.persistentDataPath = dataPath;
-        Directory.CreateDirectory(Application.persistentDataPath);
         if (!registered)
         {
             Engine.RegisterScene(MenuSceneIndex, MenuScene.Build);
             Engine.RegisterScene(GameSceneIndex, GameScene.Build);
             Engine.RegisterScene(EditorSceneIndex, EditorScene.Build);
             MenuScene.RegisterPrefabs();
-            GameScene.RegisterPrefabs();
-            EditorScene.RegisterPrefabs();
+            GamePrefabs.Register();
             registered = true;
         }
         Engine.LoadScene(scene);
@@ -61,7 +58,6 @@ public static class Host
     {
         foreach (Type type in typeof(ResourcesCache).Assembly.GetTypes())
         {
-            if (type.ContainsGenericParameters) continue;
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 if (!field.IsLiteral) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
             if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);

@@ -50,7 +50,7 @@ public static class MenuScene
         back.GetComponent<InterfaceButton>().CurrentAudioSource = audio;
         GameObject options = Button("OptionsButton", canvas, 7.8f, 4.3f, Types.OptionsPanelOpen, controller, "Options", 0);
         GameObject googlePlay = Make("GooglePlusButton", canvas, -7.8f, -4.3f, 0f, typeof(BoxCollider2D), typeof(GPSController), typeof(GPSButton));
-        Clickable(googlePlay, 2.6f);
+        GamePrefabs.Clickable(googlePlay, new Vector2(2.6f, 0.8f));
         GamePrefabs.Text(googlePlay, "GooglePlay");
         GPSButton gps = googlePlay.GetComponent<GPSButton>();
         gps.ParentObject = googlePlay.GetComponent<GPSController>();
@@ -123,7 +123,7 @@ public static class MenuScene
         {
             GameObject panel = Panel("OptionsOpenPanel", "Options");
             GameObject sound = Make("SoundButton", panel.transform, 0f, 0.9f, 0f, typeof(BoxCollider2D));
-            Clickable(sound, 3f);
+            GamePrefabs.Clickable(sound, new Vector2(3f, 0.8f));
             GamePrefabs.Text(sound, "Sound");
             sound.AddComponent<SoundButton>().SoundOffPicture = Make("SoundOffPicture", sound.transform, 1.8f, 0f, 0f);
             Button("OpenLanguagePanel", panel.transform, 0f, -0.1f, Types.OpenLanguagePanel, panel, "Language", 8);
@@ -176,16 +176,7 @@ public static class MenuScene
             return cell;
         });
         Engine.RegisterPrefab("Controls/PackStars", () => new GameObject("PackStars"));
-        foreach (string picture in new[] { "Controls/SelectionLevelStar", "Controls/SelectionLevelLock", "Controls/SelectionLevelSkip" })
-        {
-            string path = picture;
-            Engine.RegisterPrefab(path, () =>
-            {
-                GameObject source = new GameObject(path.Substring(path.IndexOf('/') + 1), typeof(SpriteRenderer));
-                source.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(path);
-                return source;
-            });
-        }
+        GamePrefabs.Pictures("Controls", "SelectionLevelStar", "SelectionLevelLock", "SelectionLevelSkip");
     }
 
     /// <summary>A scene-specific typed command; null when the words are not one of this scene's.</summary>
@@ -252,18 +243,11 @@ public static class MenuScene
         return o;
     }
 
-    /// <summary>The Clicked clip's event clears the flag again.</summary>
-    static void Clickable(GameObject o, float width)
-    {
-        o.GetComponent<BoxCollider2D>().size = new Vector2(width, 0.8f);
-        (o.GetComponent<Animator>() ?? o.AddComponent<Animator>()).OnParameter("Clicked", true, "ClickedRelease", 0.2f);
-    }
-
     static GameObject Button(string name, Transform parent, float x, float y, Types type, GameObject main, string labelId, int layer)
     {
-        GameObject o = Make(name, parent, x, y, 0f, typeof(BoxCollider2D));
+        GameObject o = Make(name, parent, x, y, 0f);
         o.layer = layer;
-        Clickable(o, 2f);
+        GamePrefabs.Clickable(o, new Vector2(2f, 0.8f));
         return GamePrefabs.Text(GamePrefabs.Pressed(o, type, main), labelId);
     }
 
@@ -284,7 +268,7 @@ public static class MenuScene
         return panel;
     }
 
-    static GameObject Offer(string name, string titleId, string textId, string buttonName, Types type, string labelId, int layer)
+    public static GameObject Offer(string name, string titleId, string textId, string buttonName, Types type, string labelId, int layer)
     {
         GameObject panel = Panel(name, titleId);
         GamePrefabs.Text(Make("Text", panel.transform, 0f, 1f, 0f), textId).AddComponent<MultilineText>().MaxLength = 40;

@@ -1376,7 +1376,8 @@ public class Coddy : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Procedure 2 runs the same way as Procedure 1.
+	/// Procedure 2 runs the same way as Procedure 1, except that it moves its highlight after the
+	/// step-mode wait, where Procedure 1 moves it before.
 	/// </summary>
 	public IEnumerator StartProc2()
 	{

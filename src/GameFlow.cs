@@ -68,7 +68,8 @@ public class GameFlow : MonoBehaviour {
 	GameObject LevelCompletedPicture;
 	public int GameFlowState = 0;
 	/// <summary>
-	/// Values of GameFlowState: idle, running, stopped by an error (a finished run ends the same way).
+	/// Values of GameFlowState: idle, running, stopped by an error. A finished run stays at Start;
+	/// Finish shares Error's value, so the end poses play only after an error.
 	/// </summary>
 	public static class GameFlowStates {
 		public const int Init = 0;

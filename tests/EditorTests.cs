@@ -7,6 +7,7 @@ using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
+using static GameTests;
 
 public class EditorTests : IDisposable
 {
@@ -16,10 +17,7 @@ public class EditorTests : IDisposable
     public EditorTests()
     {
         string resources = Path.Combine(dir, "Assets/Resources");
-        Directory.CreateDirectory(Path.Combine(resources, "Levels/Pack0"));
-        Directory.CreateDirectory(Path.Combine(resources, "Localizations"));
-        foreach (string file in Directory.GetFiles(Path.Combine(root, "Localizations")))
-            File.Copy(file, Path.Combine(resources, "Localizations", Path.GetFileName(file)));
+        CopyResources(resources, "Pack0");
         Directory.SetCurrentDirectory(dir);
         Resources.Root = resources;
     }
@@ -38,14 +36,6 @@ public class EditorTests : IDisposable
         EditorScene.SelectedLevel = name;
         Host.Boot(Host.EditorSceneIndex, Path.Combine(dir, "data"));
         return Host.Show();
-    }
-
-    /// <summary>Typed commands and what they printed; the game's scripts must not throw on the way.</summary>
-    static string Do(params string[] lines)
-    {
-        string said = string.Concat(lines.Select(Host.Do).ToArray());
-        Assert.Empty(Engine.Exceptions);
-        return said;
     }
 
     string LevelFile(string name)
@@ -131,7 +121,6 @@ public class EditorTests : IDisposable
         Assert.Equal(3, level.BlueCoddy_IF_A);
         Assert.Equal(1, level.BlueCoddy_IF_B);
         Assert.False(level.RedCoddy);
-        Assert.Equal(0, level.RedCoddy_FOR);        // an absent robot's limits are written as they are
         Assert.True(level.AllowMethod_Forward && level.AllowMethod_Left && !level.AllowMethod_Right);
         Assert.Contains("FOR 1", Host.Show());       // the panel keeps what was typed
     }

@@ -28,12 +28,18 @@ public class GameTests : IDisposable
         level.Map[2, 3, 0] = 100;
         level.Map[4, 3, 0] = 101;
         string root = Path.Combine(data, "Resources");
-        Directory.CreateDirectory(Path.Combine(root, "Levels/Pack5"));
-        Directory.CreateDirectory(Path.Combine(root, "Localizations"));
-        foreach (string file in Directory.GetFiles(Path.Combine(shipped, "Localizations")))
-            File.Copy(file, Path.Combine(root, "Localizations", Path.GetFileName(file)));
+        CopyResources(root, "Pack5");
         using (Stream file = File.Create(Path.Combine(root, "Levels/Pack5/Level0.bytes"))) new BinaryFormatter().Serialize(file, level);
         Resources.Root = root;
+    }
+
+    /// <summary>A Resources folder at root with the shipped localizations and an empty Levels/PACK folder.</summary>
+    internal static void CopyResources(string root, string pack)
+    {
+        Directory.CreateDirectory(Path.Combine(root, "Levels/" + pack));
+        Directory.CreateDirectory(Path.Combine(root, "Localizations"));
+        foreach (string file in Directory.GetFiles(Path.Combine(Resources.Root, "Localizations")))
+            File.Copy(file, Path.Combine(root, "Localizations", Path.GetFileName(file)));
     }
 
     /// <summary>Progress with the levels before lockedFrom open in every pack, saved where the first start reads it.</summary>
@@ -60,7 +66,7 @@ public class GameTests : IDisposable
     }
 
     /// <summary>Typed commands and what they printed; the game's scripts must not throw on the way.</summary>
-    static string Do(params string[] lines)
+    internal static string Do(params string[] lines)
     {
         string said = string.Concat(lines.Select(Host.Do).ToArray());
         Assert.Empty(Engine.Exceptions);
@@ -127,7 +133,7 @@ public class GameTests : IDisposable
             "program (window shown, Main): Main [_ _ _ _ _ _ _ _ _ _]", "SkipButton [InterfaceButton SkipLevelOpenPanel, LocText]" })
             Assert.Contains(shown, screen);
         Assert.Equal(new[] { "MoveForward(Clone)", "TurnLeft(Clone)", "TurnRight(Clone)", "PickUp(Clone)", "CreateBlock(Clone)" },
-            Flow.ActionPanel.GetComponentsInChildren<ActionButton>().Select(b => b.name).ToArray());
+            Flow.ActionPanel.GetComponentsInChildren<ActionButton>(false).Select(b => b.name).ToArray());
         Assert.Equal(new Vector3(-5.45f, -1.860003f, -7.2f), Flow.CameraLook.localPosition);
         Assert.Equal("Green_SkyBox", RenderSettings.skybox.name);
     }
@@ -342,9 +348,9 @@ public class GameTests : IDisposable
     public void JTheCameraTurnsAndZoomsAndTheOptionsWorkHere()
     {
         Play(0, 4);
-        Do("turn 150 -40");
+        Do("turn 150 -400");
         Assert.NotEqual(0, Mathf.RoundToInt(Flow.CameraLook.eulerAngles.y));
-        Assert.InRange(Flow.CameraLook.eulerAngles.x, 340f, 359f);
+        Assert.Equal(359f, Flow.CameraLook.eulerAngles.x, 1);
         Do("wheel 1");
         Assert.Equal(47.25f, Flow.Main3dCamera.fieldOfView);
         Do("wheel 1");
@@ -361,8 +367,10 @@ public class GameTests : IDisposable
         Assert.Contains("stopped, volume", Host.Show());
         Do("tap SoundButton");
         Assert.True(ResourcesCache.SoundOn);
+        string english = Host.TextOf(Host.Find("RestartButton"));
         Do("tap OpenLanguagePanel", "tap RuLanguage", "tap ApplyLocalization", "wait 1");
-        Assert.Contains("RestartButton [InterfaceButton FullRestart, LocText] \"" + ResourcesCache.AppLocalization.GetLocTest("UI", "Restart") + "\"", Host.Show());
+        Assert.NotEqual(english, Host.TextOf(Host.Find("RestartButton")));
+        Assert.Equal(MenuTests.Loc("Russian", "UI", "Restart"), Host.TextOf(Host.Find("RestartButton")));
         Assert.Equal(1, PlayerPrefs.GetInt("Localization"));
         Assert.Null(GameObject.Find("OppenedPanel"));
         Assert.False(Flow.IsPaused);

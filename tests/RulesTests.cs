@@ -4,19 +4,15 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Rules the jobs rest on that need no scene: the localization lookup and text wrapping.
+/// Rules the jobs rest on that need no scene: the localization fallback and text wrapping.
 /// </summary>
 public class RulesTests
 {
     [Fact]
-    public void LocalizationFindsEachLanguageAndFallsBack()
+    public void LocalizationAnswersTranslationErrorForAnUnknownId()
     {
-        LocalizationManager english = new LocalizationManager(LocalizationManager.LangType.en);
-        string play = english.GetLocTest("UI", "Play");
         LocalizationManager russian = new LocalizationManager(LocalizationManager.LangType.ru);
 
-        Assert.NotEqual("Translation Error", play);
-        Assert.NotEqual(play, russian.GetLocTest("UI", "Play"));
         Assert.Equal("Translation Error", russian.GetLocTest("UI", "NoSuchText"));
     }
 

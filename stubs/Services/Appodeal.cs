@@ -33,7 +33,7 @@ namespace AppodealAds.Unity.Api
         public static bool show(int adTypes)
         {
             Log.Add("show " + Kinds(adTypes));
-            return true;
+            return false;
         }
 
         public static void hide(int adTypes)

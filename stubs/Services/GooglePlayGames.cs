@@ -11,11 +11,6 @@ namespace GooglePlayGames
     {
         public static PlayGamesPlatform Instance = new PlayGamesPlatform();
 
-        /// <summary>
-        /// Sign-in attempts, for the host to print.
-        /// </summary>
-        public static int SignInAttempts;
-
         public static PlayGamesPlatform Activate()
         {
             Social.Active = Instance;
@@ -28,7 +23,6 @@ namespace GooglePlayGames
 
         public void Authenticate(Action<bool> callback)
         {
-            SignInAttempts++;
             Debug.Log("Google Play Games: not signed in");
             callback(false);
         }

@@ -117,18 +117,16 @@ namespace UnityEngine
     public class Texture : Object { }
     public sealed class Texture2D : Texture { }
     public sealed class Sprite : Object { }
-    public sealed class Shader : Object { }
 
     public sealed class Material : Object
     {
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>(), scales = new Dictionary<string, Vector2>();
         public Color color = Color.white;
         public Texture mainTexture;
-        public Shader shader;
 
         public Material(Material source)
         {
-            name = source.name; color = source.color; mainTexture = source.mainTexture; shader = source.shader;
+            name = source.name; color = source.color; mainTexture = source.mainTexture;
             offsets = new Dictionary<string, Vector2>(source.offsets); scales = new Dictionary<string, Vector2>(source.scales);
         }
         internal Material() { }

@@ -90,7 +90,7 @@ namespace UnityEngine
             return op;
         }
 
-        public static void Schedule(float delay, GameObject target, string method) { Schedule(delay, target, method, null); }
+        internal static void Schedule(float delay, GameObject target, string method) { Schedule(delay, target, method, null); }
         internal static void Schedule(float delay, GameObject target, string method, MonoBehaviour only)
         {
             scheduled.Add(new Timed { due = Now + delay, target = target, method = method, only = only });
