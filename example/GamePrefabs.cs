@@ -191,11 +191,10 @@ public static class GamePrefabs
     }
 
     /// <summary>A box collider of that size and the Clicked clip, whose event clears the flag again.</summary>
-    public static GameObject Clickable(GameObject o, Vector2 size)
+    public static void Clickable(GameObject o, Vector2 size)
     {
         (o.GetComponent<BoxCollider2D>() ?? o.AddComponent<BoxCollider2D>()).size = size;
         (o.GetComponent<Animator>() ?? o.AddComponent<Animator>()).OnParameter("Clicked", true, "ClickedRelease", 0.1f);
-        return o;
     }
 
     /// <summary>Prefabs that only hold a picture: FOLDER/NAME, a sprite named NAME.</summary>
