@@ -13,6 +13,12 @@ public class ADController : MonoBehaviour {
 
     void Start()
     {
+        // A menu scene loaded again brings its own controller; the one already kept stays.
+        if (instance != null && instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         instance = this;
         DontDestroyOnLoad(gameObject);
 

@@ -1171,15 +1171,16 @@ public class Editor: MonoBehaviour
         GUI.Label(new Rect(1100, 200, 100, 40), "MAIN Max16");
         string TempstrMain1 = CurrentLevel.BlueCoddy_Main.ToString();
         // The maximum length of 200 applies to the text field only. The value is parsed back into
-        // an int on every GUI pass.
+        // an int on every GUI pass; text that is not a number leaves the stored limit as it is.
+        int ParsedLimit;
         TempstrMain1 = GUI.TextArea(new Rect(1100, 220, 100, 20), TempstrMain1, 200);
         // An empty field is stored as 0, so clearing the field sets this limit to zero.
         if (TempstrMain1 != string.Empty)
         {
             // The level is written only when the parsed number differs from the stored one.
-            if (Int32.Parse(TempstrMain1) != CurrentLevel.BlueCoddy_Main)
+            if (Int32.TryParse(TempstrMain1, out ParsedLimit) && ParsedLimit != CurrentLevel.BlueCoddy_Main)
             {
-                CurrentLevel.BlueCoddy_Main = Int32.Parse(TempstrMain1);
+                CurrentLevel.BlueCoddy_Main = ParsedLimit;
             }
         }
         else
@@ -1192,9 +1193,9 @@ public class Editor: MonoBehaviour
         TempstrMain2 = GUI.TextArea(new Rect(1200, 220, 100, 20), TempstrMain2, 200);
         if (TempstrMain2 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain2) != CurrentLevel.BlueCoddy_Proc1)
+            if (Int32.TryParse(TempstrMain2, out ParsedLimit) && ParsedLimit != CurrentLevel.BlueCoddy_Proc1)
             {
-                CurrentLevel.BlueCoddy_Proc1 = Int32.Parse(TempstrMain2);
+                CurrentLevel.BlueCoddy_Proc1 = ParsedLimit;
             }
         }
         else
@@ -1207,9 +1208,9 @@ public class Editor: MonoBehaviour
         TempstrMain3 = GUI.TextArea(new Rect(1300, 220, 100, 20), TempstrMain3, 200);
         if (TempstrMain3 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain3) != CurrentLevel.BlueCoddy_Proc2)
+            if (Int32.TryParse(TempstrMain3, out ParsedLimit) && ParsedLimit != CurrentLevel.BlueCoddy_Proc2)
             {
-                CurrentLevel.BlueCoddy_Proc2 = Int32.Parse(TempstrMain3);
+                CurrentLevel.BlueCoddy_Proc2 = ParsedLimit;
             }
         }
         else
@@ -1222,9 +1223,9 @@ public class Editor: MonoBehaviour
         TempstrMain4 = GUI.TextArea(new Rect(1400, 220, 100, 20), TempstrMain4, 200);
         if (TempstrMain4 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain4) != CurrentLevel.BlueCoddy_Proc3)
+            if (Int32.TryParse(TempstrMain4, out ParsedLimit) && ParsedLimit != CurrentLevel.BlueCoddy_Proc3)
             {
-                CurrentLevel.BlueCoddy_Proc3 = Int32.Parse(TempstrMain4);
+                CurrentLevel.BlueCoddy_Proc3 = ParsedLimit;
             }
         }
         else
@@ -1237,9 +1238,9 @@ public class Editor: MonoBehaviour
         TempstrMain5 = GUI.TextArea(new Rect(1100, 260, 100, 20), TempstrMain5, 200);
         if (TempstrMain5 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain5) != CurrentLevel.BlueCoddy_IF_A)
+            if (Int32.TryParse(TempstrMain5, out ParsedLimit) && ParsedLimit != CurrentLevel.BlueCoddy_IF_A)
             {
-                CurrentLevel.BlueCoddy_IF_A = Int32.Parse(TempstrMain5);
+                CurrentLevel.BlueCoddy_IF_A = ParsedLimit;
             }
         }
         else
@@ -1252,9 +1253,9 @@ public class Editor: MonoBehaviour
         TempstrMain6 = GUI.TextArea(new Rect(1200, 260, 100, 20), TempstrMain6, 200);
         if (TempstrMain6 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain6) != CurrentLevel.BlueCoddy_IF_B)
+            if (Int32.TryParse(TempstrMain6, out ParsedLimit) && ParsedLimit != CurrentLevel.BlueCoddy_IF_B)
             {
-                CurrentLevel.BlueCoddy_IF_B = Int32.Parse(TempstrMain6);
+                CurrentLevel.BlueCoddy_IF_B = ParsedLimit;
             }
         }
         else
@@ -1266,9 +1267,9 @@ public class Editor: MonoBehaviour
         TempstrMain7 = GUI.TextArea(new Rect(1300, 260, 100, 20), TempstrMain7, 200);
         if (TempstrMain7 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain7) != CurrentLevel.BlueCoddy_FOR)
+            if (Int32.TryParse(TempstrMain7, out ParsedLimit) && ParsedLimit != CurrentLevel.BlueCoddy_FOR)
             {
-                CurrentLevel.BlueCoddy_FOR = Int32.Parse(TempstrMain7);
+                CurrentLevel.BlueCoddy_FOR = ParsedLimit;
             }
         }
         else
@@ -1306,9 +1307,9 @@ public class Editor: MonoBehaviour
         TempstrMain11 = GUI.TextArea(new Rect(1100, 370, 100, 20), TempstrMain11, 200);
         if (TempstrMain11 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain11) != CurrentLevel.RedCoddy_Main)
+            if (Int32.TryParse(TempstrMain11, out ParsedLimit) && ParsedLimit != CurrentLevel.RedCoddy_Main)
             {
-                CurrentLevel.RedCoddy_Main = Int32.Parse(TempstrMain11);
+                CurrentLevel.RedCoddy_Main = ParsedLimit;
             }
         }
         else
@@ -1321,9 +1322,9 @@ public class Editor: MonoBehaviour
         TempstrMain12 = GUI.TextArea(new Rect(1200, 370, 100, 20), TempstrMain12, 200);
         if (TempstrMain12 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain12) != CurrentLevel.RedCoddy_Proc1)
+            if (Int32.TryParse(TempstrMain12, out ParsedLimit) && ParsedLimit != CurrentLevel.RedCoddy_Proc1)
             {
-                CurrentLevel.RedCoddy_Proc1 = Int32.Parse(TempstrMain12);
+                CurrentLevel.RedCoddy_Proc1 = ParsedLimit;
             }
         }
         else
@@ -1336,9 +1337,9 @@ public class Editor: MonoBehaviour
         TempstrMain13 = GUI.TextArea(new Rect(1300, 370, 100, 20), TempstrMain13, 200);
         if (TempstrMain13 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain13) != CurrentLevel.RedCoddy_Proc2)
+            if (Int32.TryParse(TempstrMain13, out ParsedLimit) && ParsedLimit != CurrentLevel.RedCoddy_Proc2)
             {
-                CurrentLevel.RedCoddy_Proc2 = Int32.Parse(TempstrMain13);
+                CurrentLevel.RedCoddy_Proc2 = ParsedLimit;
             }
         }
         else
@@ -1351,9 +1352,9 @@ public class Editor: MonoBehaviour
         TempstrMain14 = GUI.TextArea(new Rect(1400, 370, 100, 20), TempstrMain14, 200);
         if (TempstrMain14 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain14) != CurrentLevel.RedCoddy_Proc3)
+            if (Int32.TryParse(TempstrMain14, out ParsedLimit) && ParsedLimit != CurrentLevel.RedCoddy_Proc3)
             {
-                CurrentLevel.RedCoddy_Proc3 = Int32.Parse(TempstrMain14);
+                CurrentLevel.RedCoddy_Proc3 = ParsedLimit;
             }
         }
         else
@@ -1366,9 +1367,9 @@ public class Editor: MonoBehaviour
         TempstrMain15 = GUI.TextArea(new Rect(1100, 410, 100, 20), TempstrMain15, 200);
         if (TempstrMain15 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain15) != CurrentLevel.RedCoddy_IF_A)
+            if (Int32.TryParse(TempstrMain15, out ParsedLimit) && ParsedLimit != CurrentLevel.RedCoddy_IF_A)
             {
-                CurrentLevel.RedCoddy_IF_A = Int32.Parse(TempstrMain15);
+                CurrentLevel.RedCoddy_IF_A = ParsedLimit;
             }
         }
         else
@@ -1381,9 +1382,9 @@ public class Editor: MonoBehaviour
         TempstrMain16 = GUI.TextArea(new Rect(1200, 410, 100, 20), TempstrMain16, 200);
         if (TempstrMain16 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain16) != CurrentLevel.RedCoddy_IF_B)
+            if (Int32.TryParse(TempstrMain16, out ParsedLimit) && ParsedLimit != CurrentLevel.RedCoddy_IF_B)
             {
-                CurrentLevel.RedCoddy_IF_B = Int32.Parse(TempstrMain16);
+                CurrentLevel.RedCoddy_IF_B = ParsedLimit;
             }
         }
         else
@@ -1396,9 +1397,9 @@ public class Editor: MonoBehaviour
         TempstrMain17 = GUI.TextArea(new Rect(1300, 410, 100, 20), TempstrMain17, 200);
         if (TempstrMain17 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain17) != CurrentLevel.RedCoddy_FOR)
+            if (Int32.TryParse(TempstrMain17, out ParsedLimit) && ParsedLimit != CurrentLevel.RedCoddy_FOR)
             {
-                CurrentLevel.RedCoddy_FOR = Int32.Parse(TempstrMain17);
+                CurrentLevel.RedCoddy_FOR = ParsedLimit;
             }
         }
         else
@@ -1436,9 +1437,9 @@ public class Editor: MonoBehaviour
         TempstrMain21 = GUI.TextArea(new Rect(1100, 520, 100, 20), TempstrMain21, 200);
         if (TempstrMain21 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain21) != CurrentLevel.GreenCoddy_Main)
+            if (Int32.TryParse(TempstrMain21, out ParsedLimit) && ParsedLimit != CurrentLevel.GreenCoddy_Main)
             {
-                CurrentLevel.GreenCoddy_Main = Int32.Parse(TempstrMain21);
+                CurrentLevel.GreenCoddy_Main = ParsedLimit;
             }
         }
         else
@@ -1451,9 +1452,9 @@ public class Editor: MonoBehaviour
         TempstrMain22 = GUI.TextArea(new Rect(1200, 520, 100, 20), TempstrMain22, 200);
         if (TempstrMain22 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain22) != CurrentLevel.GreenCoddy_Proc1)
+            if (Int32.TryParse(TempstrMain22, out ParsedLimit) && ParsedLimit != CurrentLevel.GreenCoddy_Proc1)
             {
-                CurrentLevel.GreenCoddy_Proc1 = Int32.Parse(TempstrMain22);
+                CurrentLevel.GreenCoddy_Proc1 = ParsedLimit;
             }
         }
         else
@@ -1466,9 +1467,9 @@ public class Editor: MonoBehaviour
         TempstrMain23 = GUI.TextArea(new Rect(1300, 520, 100, 20), TempstrMain23, 200);
         if (TempstrMain23 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain23) != CurrentLevel.GreenCoddy_Proc2)
+            if (Int32.TryParse(TempstrMain23, out ParsedLimit) && ParsedLimit != CurrentLevel.GreenCoddy_Proc2)
             {
-                CurrentLevel.GreenCoddy_Proc2 = Int32.Parse(TempstrMain23);
+                CurrentLevel.GreenCoddy_Proc2 = ParsedLimit;
             }
         }
         else
@@ -1481,9 +1482,9 @@ public class Editor: MonoBehaviour
         TempstrMain24 = GUI.TextArea(new Rect(1400, 520, 100, 20), TempstrMain24, 200);
         if (TempstrMain24 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain24) != CurrentLevel.GreenCoddy_Proc3)
+            if (Int32.TryParse(TempstrMain24, out ParsedLimit) && ParsedLimit != CurrentLevel.GreenCoddy_Proc3)
             {
-                CurrentLevel.GreenCoddy_Proc3 = Int32.Parse(TempstrMain24);
+                CurrentLevel.GreenCoddy_Proc3 = ParsedLimit;
             }
         }
         else
@@ -1496,9 +1497,9 @@ public class Editor: MonoBehaviour
         TempstrMain25 = GUI.TextArea(new Rect(1100, 560, 100, 20), TempstrMain25, 200);
         if (TempstrMain25 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain25) != CurrentLevel.GreenCoddy_IF_A)
+            if (Int32.TryParse(TempstrMain25, out ParsedLimit) && ParsedLimit != CurrentLevel.GreenCoddy_IF_A)
             {
-                CurrentLevel.GreenCoddy_IF_A = Int32.Parse(TempstrMain25);
+                CurrentLevel.GreenCoddy_IF_A = ParsedLimit;
             }
         }
         else
@@ -1511,9 +1512,9 @@ public class Editor: MonoBehaviour
         TempstrMain26 = GUI.TextArea(new Rect(1200, 560, 100, 20), TempstrMain26, 200);
         if (TempstrMain26 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain26) != CurrentLevel.GreenCoddy_IF_B)
+            if (Int32.TryParse(TempstrMain26, out ParsedLimit) && ParsedLimit != CurrentLevel.GreenCoddy_IF_B)
             {
-                CurrentLevel.GreenCoddy_IF_B = Int32.Parse(TempstrMain26);
+                CurrentLevel.GreenCoddy_IF_B = ParsedLimit;
             }
         }
         else
@@ -1525,9 +1526,9 @@ public class Editor: MonoBehaviour
         TempstrMain27 = GUI.TextArea(new Rect(1300, 560, 100, 20), TempstrMain27, 200);
         if (TempstrMain27 != string.Empty)
         {
-            if (Int32.Parse(TempstrMain27) != CurrentLevel.GreenCoddy_FOR)
+            if (Int32.TryParse(TempstrMain27, out ParsedLimit) && ParsedLimit != CurrentLevel.GreenCoddy_FOR)
             {
-                CurrentLevel.GreenCoddy_FOR = Int32.Parse(TempstrMain27);
+                CurrentLevel.GreenCoddy_FOR = ParsedLimit;
             }
         }
         else

@@ -82,14 +82,14 @@ public class PackMover : MonoBehaviour
 	{
 		_Panning = false;
 		
-		if((NewSliderPosition.x <= (MinX - XOffset))||(PackContent.localPosition.x <= (MinX - XOffset)))
+		if((NewSliderPosition.x <= MinX)||(PackContent.localPosition.x <= MinX))
 		{
 			NewSliderPosition.x = MinX;
 			MovieTowardsCamera = true;
 		}
 		else
 		{
-			if((NewSliderPosition.x >= (MaxX + XOffset))||(PackContent.localPosition.x >= (MaxX + XOffset)))
+			if((NewSliderPosition.x >= MaxX)||(PackContent.localPosition.x >= MaxX))
 			{
 				NewSliderPosition.x = MaxX;
 				MovieTowardsCamera = true;

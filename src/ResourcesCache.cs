@@ -557,20 +557,22 @@ public static class ResourcesCache
     public static void SaveProgress()
     {
         string destination = Application.persistentDataPath+"/Prog.bytes";
-        Stream stream = File.Open(destination, FileMode.Create);
-        BinaryFormatter bFormatter = new BinaryFormatter();
-        bFormatter.Serialize(stream, CurrentGameProgress);
-        stream.Close();     
+        using (Stream stream = File.Open(destination, FileMode.Create))
+        {
+            BinaryFormatter bFormatter = new BinaryFormatter();
+            bFormatter.Serialize(stream, CurrentGameProgress);
+        }
     }
 
     //Load Progress
     public static void LoadProgress()
     {        
         string textFile = Application.persistentDataPath+"/Prog.bytes";
-        FileStream fs = new FileStream(textFile, FileMode.Open); 
-        BinaryFormatter bFormatter = new BinaryFormatter();
-        CurrentGameProgress = (GameProgress)bFormatter.Deserialize(fs);
-        fs.Close();
+        using (FileStream fs = new FileStream(textFile, FileMode.Open))
+        {
+            BinaryFormatter bFormatter = new BinaryFormatter();
+            CurrentGameProgress = (GameProgress)bFormatter.Deserialize(fs);
+        }
     }
 
 	public static IEnumerator LoadLevel (string LevelForLoad) 

@@ -194,7 +194,7 @@ public class EditorTests : IDisposable
     {
         Open("Mine");
         Design();
-        Do("gui Красный Coddy", "cell 5 5 0", "type 1350,420 2");
+        Do("gui Красный Coddy", "cell 5 5 0", "type 1350,420 2", "type MAIN Max16 3x");   // not a number: Main stays 3
         Do("cell 0 0 0 right");   // with the red robot chosen, a right press anywhere removes it
         Assert.Contains("red robot: none; Main 0 Proc1 0 Proc2 0 Proc3 0 IF-A 0 IF-B 0 FOR 2", Host.Show());
         Do(Save, Save);

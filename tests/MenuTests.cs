@@ -103,6 +103,10 @@ public class MenuTests : IDisposable
         Start();
         Host.Do("tap PlayButton");
         Assert.Equal(MainScreenInterface.InterfaceStates.OpenPack_Completed, Menu.InterfaceState);
+        // Released 125 past the end, the strip snaps back.
+        Host.Drag(Host.ScreenPoint(Host.Find("Pack3")), (Host.ScreenPoint(Host.Find("Pack3")) + Host.ScreenPoint(Host.Find("Pack4"))) / 2);
+        Host.Do("wait 1");
+        Assert.Contains("packs at x -270:", Host.Show());
         Host.Do("drag Pack3 Pack2");
         Assert.Contains("packs at x -520:", Host.Show());
         Host.Do("wait 1");
