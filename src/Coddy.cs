@@ -618,7 +618,7 @@ public class Coddy : MonoBehaviour
 
         GetComponent<Animator>().SetBool("Compile", true);
 
-        ActionStack.Add(new ActionStackValue(0, 0));
+        ActionStack.Add(new ActionStackValue((byte)ActionButton.ActionTypes.Algorithm_Main, 0));
         CurrentStackIndex = 0;
         CoddyCourutineTime = ResourcesCache.CourutineTime;
 
@@ -642,27 +642,27 @@ public class Coddy : MonoBehaviour
             // layout as Null.
             switch (ActionStack[CurrentStackIndex].ActionType)
             {
-                case 0:
+                case (byte)ActionButton.ActionTypes.Algorithm_Main:
                     ErrorIn = "Main_" + CoddyType.ToString();
                     tempActionType = ActionButton.ActionTypes.Algorithm_Main;
                     break;
-                case 9:
+                case (byte)ActionButton.ActionTypes.Algorithm_Proc1:
                     ErrorIn = "Proc1_" + CoddyType.ToString();
                     tempActionType = ActionButton.ActionTypes.Algorithm_Proc1;
                     break;
-                case 10:
+                case (byte)ActionButton.ActionTypes.Algorithm_Proc2:
                     ErrorIn = "Proc2_" + CoddyType.ToString();
                     tempActionType = ActionButton.ActionTypes.Algorithm_Proc2;
                     break;
-                case 11:
+                case (byte)ActionButton.ActionTypes.Algorithm_Proc3:
                     ErrorIn = "Proc3_" + CoddyType.ToString();
                     tempActionType = ActionButton.ActionTypes.Algorithm_Proc3;
                     break;
-                case 12:
+                case (byte)ActionButton.ActionTypes.Algorithm_For:
                     ErrorIn = "For_" + CoddyType.ToString();
                     tempActionType = ActionButton.ActionTypes.Algorithm_For;
                     break;
-                case 13:
+                case (byte)ActionButton.ActionTypes.Algorithm_IF:
                     ErrorIn = "If_" + CoddyType.ToString();
                     tempActionType = ActionButton.ActionTypes.Algorithm_IF;
                     break;
@@ -672,7 +672,7 @@ public class Coddy : MonoBehaviour
             // ActionIndex already points one past the executed slot, so the faulty slot is index -
             // 1.
             CoddyWindow.ErrorInAlgo = ErrorInAlgo-1;
-            if (ActionStack[CurrentStackIndex].ActionType == 13)
+            if (ActionStack[CurrentStackIndex].ActionType == (byte)ActionButton.ActionTypes.Algorithm_IF)
             {
                 // For IF frames the counter holds the branch, so 2 points the error at branch B.
                 if (ActionStack[CurrentStackIndex].IndexFOR == 2)
@@ -745,7 +745,7 @@ public class Coddy : MonoBehaviour
                 FoundBlock.SetEnterBreakPoint();
 
                 ActionStack.Clear();
-                ActionStack = new List<ActionStackValue> { new ActionStackValue(0, 0) };
+                ActionStack = new List<ActionStackValue> { new ActionStackValue((byte)ActionButton.ActionTypes.Algorithm_Main, 0) };
                 CurrentStackIndex = 0;
                 EnterBreakPoint = true;
                 CoddyWindow.CurrentHighLightList.Clear();
@@ -1319,7 +1319,7 @@ public class Coddy : MonoBehaviour
                     }
                 }
 
-                if (Algo != -1 && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
+                if (Algo != (int)ActionButton.ActionTypes.Null && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
 				{
 					ActionStack[CurrentStackIndex].ActionIndex = IndexInAlghoritm+1;
 
@@ -1445,7 +1445,7 @@ public class Coddy : MonoBehaviour
                             }
                         }
                     }
-                    if (Algo != -1 && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
+                    if (Algo != (int)ActionButton.ActionTypes.Null && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
 					{
 					    ActionStack[CurrentStackIndex].ActionIndex = IndexInAlghoritm+1;
 
@@ -1568,7 +1568,7 @@ public class Coddy : MonoBehaviour
                     }
                 }
 
-                if (Algo != -1 && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
+                if (Algo != (int)ActionButton.ActionTypes.Null && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
 				{				
 					ActionStack[CurrentStackIndex].ActionIndex = IndexInAlghoritm+1;
 
@@ -1690,7 +1690,7 @@ public class Coddy : MonoBehaviour
                         }
                     }
                 }
-                if (Algo != -1 && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
+                if (Algo != (int)ActionButton.ActionTypes.Null && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
 				{			
 					ActionStack[CurrentStackIndex].ActionIndex = IndexInAlghoritm+1;
 
@@ -1815,7 +1815,7 @@ public class Coddy : MonoBehaviour
                         }
                     }
                 }
-                if (Algo != -1 && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
+                if (Algo != (int)ActionButton.ActionTypes.Null && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
 				{
                     ActionStack[CurrentStackIndex].ActionIndex = IndexInAlghoritm+1;
 
@@ -1935,7 +1935,7 @@ public class Coddy : MonoBehaviour
                         }
                     }
                 }
-                if (Algo != -1 && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
+                if (Algo != (int)ActionButton.ActionTypes.Null && Algo != (byte)ActionButton.ActionTypes.Algorithm_IF)
 				{
 					ActionStack[CurrentStackIndex].ActionIndex = IndexInAlghoritm+1;
 
@@ -2332,10 +2332,10 @@ public class Coddy : MonoBehaviour
         // that differs from the current action code.
         if (CurrentAction != (int)ActionButton.ActionTypes.Action_SLEEP)
 		{
-			GetComponent<Animator>().SetInteger("CurrentAction",4);
+			GetComponent<Animator>().SetInteger("CurrentAction",(int)CoddyActions.Sleeping);
 			GetComponent<Animator>().Play("Sleep", 0);
 		}
-		CurrentAction = 4;
+		CurrentAction = (int)CoddyActions.Sleeping;
 	}
 
     /// <summary>

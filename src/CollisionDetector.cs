@@ -26,7 +26,7 @@ public class CollisionDetector : MonoBehaviour
 		{
 			// Fires every physics step while overlapping, so a block switched on while Coddy
 			// already stands on it still stops him; state 2 suppresses it.
-			if(other.gameObject.GetComponent<ElectroBlock>().ElectroActive == true && MainFlow.GameFlowState!=2)
+			if(other.gameObject.GetComponent<ElectroBlock>().ElectroActive == true && MainFlow.GameFlowState!=GameFlow.GameFlowStates.Error)
 			{
 			// Actions stop before the error is reported, so Coddy does not keep moving after the
 			// collision.
@@ -74,7 +74,7 @@ public class CollisionDetector : MonoBehaviour
 		}
 		if(other.gameObject.tag == "ElectroBlock")
 		{
-			if(other.gameObject.GetComponent<ElectroBlock>().ElectroActive == true && MainFlow.GameFlowState!=2)
+			if(other.gameObject.GetComponent<ElectroBlock>().ElectroActive == true && MainFlow.GameFlowState!=GameFlow.GameFlowStates.Error)
 			{
 			MainCoddy.GetComponent<Coddy>().StopAllAction();
 			MainCoddy.GetComponent<Animator>().Play("Collision",0);
@@ -94,7 +94,7 @@ public class CollisionDetector : MonoBehaviour
 		// toggles a door.
 		if(other.gameObject.tag == "BlueDoorPanel")
 		{
-			if(MainFlow.GameFlowState == 1)
+			if(MainFlow.GameFlowState == GameFlow.GameFlowStates.Start)
 			{
 			other.gameObject.GetComponent<Animator>().SetBool("PullDown",true);
 			MainFlow.ActivateDoorPanel("BlueDoor",MainCoddy);
@@ -106,7 +106,7 @@ public class CollisionDetector : MonoBehaviour
 		}
 		if(other.gameObject.tag == "RedDoorPanel")
 		{
-			if(MainFlow.GameFlowState == 1)
+			if(MainFlow.GameFlowState == GameFlow.GameFlowStates.Start)
 			{
 			other.gameObject.GetComponent<Animator>().SetBool("PullDown",true);
 			MainFlow.ActivateDoorPanel("RedDoor",MainCoddy);
@@ -118,7 +118,7 @@ public class CollisionDetector : MonoBehaviour
 		}
 		if(other.gameObject.tag == "GreenDoorPanel")
 		{
-			if(MainFlow.GameFlowState == 1)
+			if(MainFlow.GameFlowState == GameFlow.GameFlowStates.Start)
 			{
 			other.gameObject.GetComponent<Animator>().SetBool("PullDown",true);
 			MainFlow.ActivateDoorPanel("GreenDoor",MainCoddy);
@@ -154,7 +154,7 @@ public class CollisionDetector : MonoBehaviour
 		}
 		if(other.gameObject.tag == "BlueDoorPanel")
 		{
-			if(MainFlow.GameFlowState == 1)
+			if(MainFlow.GameFlowState == GameFlow.GameFlowStates.Start)
 			{
 			other.gameObject.GetComponent<Animator>().SetBool("PullDown",false);
 			// Called again on exit so the door is toggled back when Coddy leaves the panel.
@@ -167,7 +167,7 @@ public class CollisionDetector : MonoBehaviour
 		}
 		if(other.gameObject.tag == "RedDoorPanel")
 		{
-			if(MainFlow.GameFlowState == 1)
+			if(MainFlow.GameFlowState == GameFlow.GameFlowStates.Start)
 			{
 			other.gameObject.GetComponent<Animator>().SetBool("PullDown",false);
 			MainFlow.ActivateDoorPanel("RedDoor",MainCoddy);
@@ -179,7 +179,7 @@ public class CollisionDetector : MonoBehaviour
 		}
 		if(other.gameObject.tag == "GreenDoorPanel")
 		{
-			if(MainFlow.GameFlowState == 1)
+			if(MainFlow.GameFlowState == GameFlow.GameFlowStates.Start)
 			{
 			other.gameObject.GetComponent<Animator>().SetBool("PullDown",false);
 			MainFlow.ActivateDoorPanel("GreenDoor",MainCoddy);

@@ -12,7 +12,7 @@ public void RestartButtonSprite()
 {
  GetComponent<SpriteRenderer>().sprite = ResourcesCache.CompileButton;
  // Resets the state without touching algorithms, so the next click starts a new run.
- MainFlow.GameFlowState = 0;
+ MainFlow.GameFlowState = GameFlow.GameFlowStates.Init;
 }
 
 void Update()
@@ -42,9 +42,9 @@ void Update()
             GetComponent<Animator>().SetBool("Clicked",true);
               switch(MainFlow.GameFlowState)
              {
-				case 0:
+				case GameFlow.GameFlowStates.Init:
 					GetComponent<SpriteRenderer>().sprite = ResourcesCache.DebugButton;
-					MainFlow.GameFlowState = 1;
+					MainFlow.GameFlowState = GameFlow.GameFlowStates.Start;
 					// Error colours from the previous run are cleared before the new run starts.
 					MainFlow.ResetAllErrorColors();
 					MainFlow.MainIncreseTimeButton.ButtonState = IncreseTimeButton.ButtonStates.HideButton;
@@ -59,7 +59,7 @@ void Update()
 					MainFlow.START_ALGORITHMS();
 				break;
 
-				case 1:
+				case GameFlow.GameFlowStates.Start:
 					GetComponent<SpriteRenderer>().sprite = ResourcesCache.CompileButton;
 					MainFlow.MainIncreseTimeButton.ButtonState = IncreseTimeButton.ButtonStates.UnHideButton;
                     if (ResourcesCache.SoundOn)
@@ -74,7 +74,7 @@ void Update()
 					}
 				break;
 
-				case 2:
+				case GameFlow.GameFlowStates.Error:
 					GetComponent<SpriteRenderer>().sprite = ResourcesCache.CompileButton;
 					MainFlow.MainIncreseTimeButton.ButtonState = IncreseTimeButton.ButtonStates.UnHideButton;
                     if (ResourcesCache.SoundOn)

@@ -67,7 +67,7 @@ public class ElectroBlock : MonoBehaviour {
         }
 
         // GameFlowState 0 ends the loop and resets the block.
-        if (MainFlow.GameFlowState == 0)
+        if (MainFlow.GameFlowState == GameFlow.GameFlowStates.Init)
         {
             StopSimulate();
             yield break;

@@ -66,7 +66,7 @@ public class GameFlow : MonoBehaviour {
 	public float Y_IF_Layout;
 	public bool LevelIsCompleted = false;
 	GameObject LevelCompletedPicture;
-	public int GameFlowState = 0;
+	public int GameFlowState = GameFlowStates.Init;
 	/// <summary>
 	/// Values of GameFlowState: idle, running, stopped by an error. A finished run stays at Start;
 	/// Finish shares Error's value, so the end poses play only after an error.
@@ -739,7 +739,7 @@ public class GameFlow : MonoBehaviour {
 	public void RESET_ALGORITHMS() {
 		TracertyStep = false;
 		HideTutorialHands(true);
-		GameFlowState = 0;
+		GameFlowState = GameFlowStates.Init;
 		ResetBlocks ();
 		if (BlueCoddy != null) {
 			BlueCoddy.GetComponent<Coddy>().ResetAlgorithms();
@@ -980,7 +980,7 @@ public class GameFlow : MonoBehaviour {
 		NewLevelToLoad = NewLevelName;
         StartCoroutine(DropDownAllBlocks());
 		StartCoroutine (DropDownActionPanel());
-		GameFlowState = 0;
+		GameFlowState = GameFlowStates.Init;
 		MainCompileButton.RestartButtonSprite();
 		if (LevelCompletedPicture != null) {
 			Destroy (LevelCompletedPicture);

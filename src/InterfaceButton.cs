@@ -62,7 +62,7 @@ public class InterfaceButton : MonoBehaviour
     {
         if (this.MainParentObject.GetComponent<GameFlow>() != null)
         {
-            if (this.MainParentObject.GetComponent<GameFlow>().GameFlowState == 1)
+            if (this.MainParentObject.GetComponent<GameFlow>().GameFlowState == GameFlow.GameFlowStates.Start)
             {
                 // Turning stepping on here is what lets CheckCompileRestarting tell that this
                 // panel opening started it.
