@@ -514,7 +514,7 @@ public class ActionButton : MonoBehaviour {
                         GetComponent<Animator>().SetBool("Clicked", true);
                     }
                     LayoutRecreate(ActionType);
-                    if (MainFlow.SelectedMethod != null && MainFlow.SelectedMethod != null && MainFlow.SelectedMethod.GetComponent<ActionButton>().ActionType != ActionType)
+                    if (MainFlow.SelectedMethod != null && MainFlow.SelectedMethod.GetComponent<ActionButton>().ActionType != ActionType)
                     {
                         if (MainFlow.SelectedMethod.GetComponent<ActionButton>().ActionType != ActionType)
                         {

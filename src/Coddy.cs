@@ -690,7 +690,7 @@ public class Coddy : MonoBehaviour
             if (ErrorInAlgoritm != null)
             {
                 ErrorInAlgoritm.GetComponent<SpriteRenderer>().color = new Color32(83, 71, 71, 255);
-                GameObject ErrorObject = Instantiate(ResourcesCache.ErrorInAlghorithm, ErrorInAlgoritm.gameObject.transform.localPosition, Quaternion.identity) as GameObject;
+                GameObject ErrorObject = Instantiate(ResourcesCache.ErrorInAlghorithm, ErrorInAlgoritm.transform.localPosition, Quaternion.identity) as GameObject;
                 ErrorObject.transform.SetParent(ErrorInAlgoritm.transform.parent, false);
                 ErrorObject.name = "ErrorObject";
                 ErrorObject.tag = "ErrorObject";
@@ -2460,8 +2460,7 @@ public class Coddy : MonoBehaviour
             {
                 MoveK = 0;
             }
-            int NewK = MoveK;
-            CurrentCoddyPosition = new MapCoords(CurrentCoddyPosition.i, CurrentCoddyPosition.j, NewK);
+            CurrentCoddyPosition = new MapCoords(CurrentCoddyPosition.i, CurrentCoddyPosition.j, MoveK);
             DestinationMove = new Vector3(
                 MainFlow.GeneratedLevelStartPos.x + (CurrentCoddyPosition.i) * 3.5f,
                 MainFlow.GeneratedLevelStartPos.y + CurrentCoddyPosition.k * 1.8f + 1.7869f,

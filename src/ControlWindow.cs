@@ -231,7 +231,7 @@ public class ControlWindow : MonoBehaviour {
 			// Panels with more than four buttons are shifted left by 1.513 for each extra button;
 			// six buttons shift the panel by 3.026.
 			int NewAlgorithmPanelX = ButtonCount - 4;
-			Vector3 FunctionPanelPosition = (Vector3)FunctionsPanel_T.GetComponent<RectTransform>().anchoredPosition;
+			Vector3 FunctionPanelPosition = FunctionsPanel_T.GetComponent<RectTransform>().anchoredPosition;
 
 			if (NewAlgorithmPanelX <= 0) {
 				NewAlgorithmPanelX = 0;
@@ -316,7 +316,7 @@ public class ControlWindow : MonoBehaviour {
 			}
 
 			int NewAlgorithmPanelX = ButtonCount - 4;
-			Vector3 FunctionPanelPosition = (Vector3)FunctionsPanel_T.GetComponent<RectTransform>().anchoredPosition;
+			Vector3 FunctionPanelPosition = FunctionsPanel_T.GetComponent<RectTransform>().anchoredPosition;
 
 			if (NewAlgorithmPanelX <= 0) {
 				NewAlgorithmPanelX = 0;
@@ -403,7 +403,7 @@ public class ControlWindow : MonoBehaviour {
 			}
 			
 			int NewAlgorithmPanelX = ButtonCount - 4;
-			Vector3 FunctionPanelPosition = (Vector3)FunctionsPanel_T.GetComponent<RectTransform>().anchoredPosition;
+			Vector3 FunctionPanelPosition = FunctionsPanel_T.GetComponent<RectTransform>().anchoredPosition;
 			
 			if (NewAlgorithmPanelX <= 0) {
 				NewAlgorithmPanelX = 0;
@@ -645,9 +645,7 @@ public class ControlWindow : MonoBehaviour {
 	/// </summary>
 	public void RecreateLayout()
 	{
-		GameObject BackgroundGO = null;
-
-		BackgroundGO = ResourcesCache.AlgorithmBackground;
+		GameObject BackgroundGO = ResourcesCache.AlgorithmBackground;
 
 		//CreateLayoutPanel
 		GameObject LayoutPanel = GameObject.Find (CoddyControl.CoddyType.ToString() + "_CurrentAlgorithmLayout");
@@ -865,12 +863,11 @@ public class ControlWindow : MonoBehaviour {
 			
 	private void AddMethodToAlgorithm_IF(Vector3 AddMethodPosition)
 	{
-		int IndexToAdd = 0;
 		bool IsInIF_B = false;
 		
 		// The IF-A branch is the default target; it is replaced below only when an IF-B branch
 		// exists and the drop point lies below the line between them.
-		IndexToAdd = GetFirstEmptyIndex_ByIF (false);
+		int IndexToAdd = GetFirstEmptyIndex_ByIF (false);
 
 		//ByIF (Change current list)
 		SelectedAlgorithmList = CoddyControl.IF_A_Algorithm;

@@ -2,7 +2,6 @@ using UnityEngine;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine.SocialPlatforms;
-using System;
 
 public class GPSController : MonoBehaviour {
 
@@ -21,11 +20,9 @@ public class GPSController : MonoBehaviour {
     {
         PlayGamesPlatform.Activate();
 
-        Action<bool> kk = new Action<bool>(delegate (bool success)
+        Social.localUser.Authenticate(delegate (bool success)
         {
         });
-
-        Social.localUser.Authenticate(kk);
     }
 
 }

@@ -245,23 +245,23 @@ public class GameFlow : MonoBehaviour {
 		switch(CurrentLevel.BackGroundType){
 		case 0:
 			RenderSettings.skybox = ResourcesCache.Skybox1;
-			ResourcesCache.BlockMaterial.color = new Color32(188, 188, 188, 255);;
+			ResourcesCache.BlockMaterial.color = new Color32(188, 188, 188, 255);
 			break;
 		case 3:
 			RenderSettings.skybox = ResourcesCache.Skybox4;
-			ResourcesCache.BlockMaterial.color = new Color32(116, 159, 113, 255);;
+			ResourcesCache.BlockMaterial.color = new Color32(116, 159, 113, 255);
 			break;
 		case 1:
 			RenderSettings.skybox = ResourcesCache.Skybox2;
-			ResourcesCache.BlockMaterial.color = new Color32(189, 158, 92, 255);;
+			ResourcesCache.BlockMaterial.color = new Color32(189, 158, 92, 255);
 			break;
 		case 2:
 			RenderSettings.skybox = ResourcesCache.Skybox3;
-			ResourcesCache.BlockMaterial.color = new Color32(144, 171, 170, 255);;
+			ResourcesCache.BlockMaterial.color = new Color32(144, 171, 170, 255);
 			break;
 		case 4:
 			RenderSettings.skybox = ResourcesCache.Skybox5;
-			ResourcesCache.BlockMaterial.color = new Color32(176, 176, 176, 255);;
+			ResourcesCache.BlockMaterial.color = new Color32(176, 176, 176, 255);
 			break;
 		}
 	}
@@ -449,7 +449,7 @@ public class GameFlow : MonoBehaviour {
 			CurrentLevel.CameraFiledOfView = 60;
 		}
 		Vector3 CameraRootPosition = new Vector3 (CurrentLevel.CameraLookX, CurrentLevel.CameraLookY, CurrentLevel.CameraLookZ);
-		CameraLook.transform.localPosition = CameraRootPosition;
+		CameraLook.localPosition = CameraRootPosition;
 		
 		Main3dCamera.fieldOfView = CurrentLevel.CameraFiledOfView;
 
@@ -787,23 +787,23 @@ public class GameFlow : MonoBehaviour {
 			MBlueDoor.GetComponent<Animator>().SetBool("Openned",false);
 			// Resets each door to its closed colour code and each bridge to 4, undoing the map
 			// changes made during the run.
-			CurrentLevel.Map[(int)MBlueDoor.GetComponent<GameBlock>().BlockCoords.i,(int)MBlueDoor.GetComponent<GameBlock>().BlockCoords.j,(int)MBlueDoor.GetComponent<GameBlock>().BlockCoords.k] = 16;
+			CurrentLevel.Map[MBlueDoor.GetComponent<GameBlock>().BlockCoords.i,MBlueDoor.GetComponent<GameBlock>().BlockCoords.j,MBlueDoor.GetComponent<GameBlock>().BlockCoords.k] = 16;
 		}
 		var RedDoor = GameObject.FindGameObjectsWithTag("RedDoor");
 		foreach (GameObject MRedDoor in RedDoor) {
 			MRedDoor.GetComponent<Animator>().SetBool("Openned",false);
-			CurrentLevel.Map[(int)MRedDoor.GetComponent<GameBlock>().BlockCoords.i,(int)MRedDoor.GetComponent<GameBlock>().BlockCoords.j,(int)MRedDoor.GetComponent<GameBlock>().BlockCoords.k] = 18;
+			CurrentLevel.Map[MRedDoor.GetComponent<GameBlock>().BlockCoords.i,MRedDoor.GetComponent<GameBlock>().BlockCoords.j,MRedDoor.GetComponent<GameBlock>().BlockCoords.k] = 18;
 		}
 		var GreenDoor = GameObject.FindGameObjectsWithTag("GreenDoor");
 		foreach (GameObject MGreenDoor in GreenDoor) {
 			MGreenDoor.GetComponent<Animator>().SetBool("Openned",false);
-			CurrentLevel.Map[(int)MGreenDoor.GetComponent<GameBlock>().BlockCoords.i,(int)MGreenDoor.GetComponent<GameBlock>().BlockCoords.j,(int)MGreenDoor.GetComponent<GameBlock>().BlockCoords.k] = 20;
+			CurrentLevel.Map[MGreenDoor.GetComponent<GameBlock>().BlockCoords.i,MGreenDoor.GetComponent<GameBlock>().BlockCoords.j,MGreenDoor.GetComponent<GameBlock>().BlockCoords.k] = 20;
 		}
 		
 		var Bridges = GameObject.FindGameObjectsWithTag("BridgeBlock");
 		foreach (GameObject bridges in Bridges) {
 			bridges.GetComponent<Animator>().SetBool("BridgeOpen",false);
-			CurrentLevel.Map[(int)bridges.GetComponent<GameBlock>().BlockCoords.i,(int)bridges.GetComponent<GameBlock>().BlockCoords.j,(int)bridges.GetComponent<GameBlock>().BlockCoords.k] = 4;
+			CurrentLevel.Map[bridges.GetComponent<GameBlock>().BlockCoords.i,bridges.GetComponent<GameBlock>().BlockCoords.j,bridges.GetComponent<GameBlock>().BlockCoords.k] = 4;
 			bridges.GetComponent<BridgeBlock>().BridgeEnter = false;
 		}
 	}

@@ -14,7 +14,7 @@ public class InterfacePanel : MonoBehaviour {
 		//если игра не в главном меню
 		if (Application.loadedLevel != 0)
 		{
-			MainFlow = MainFlow = GameObject.Find("GameFlow").GetComponent<GameFlow>();
+			MainFlow = GameObject.Find("GameFlow").GetComponent<GameFlow>();
 			MainFlow.IsPaused = true;
 		}
 		else
