@@ -22,11 +22,11 @@ public class BreakPointBlock : MonoBehaviour {
 
         // Scale 0.25 by 0.5 shows one quarter-width, half-height tile of the sheet; offset 0,0.5
         // selects its first tile.
-        Vector2 setOffSet = new Vector2(0.25f, 0.5f);
-        Vector2 setOffSet1 = new Vector2(0.0f, 0.5f);
+        Vector2 TileScale = new Vector2(0.25f, 0.5f);
+        Vector2 TileOffset = new Vector2(0.0f, 0.5f);
 
-        ChangeTextureObject.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", setOffSet1);
-        ChangeTextureObject.GetComponent<Renderer>().material.SetTextureScale("_MainTex", setOffSet);
+        ChangeTextureObject.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", TileOffset);
+        ChangeTextureObject.GetComponent<Renderer>().material.SetTextureScale("_MainTex", TileScale);
     }
 
 }

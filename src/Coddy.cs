@@ -2530,19 +2530,19 @@ public class Coddy : MonoBehaviour
 
             // Each colour is expected to have exactly two teleports: the one on this cell is the
             // start and the other is the destination.
-            foreach (GameObject DestroyableObject in GameObject.FindGameObjectsWithTag("BlueTeleport"))
+            foreach (GameObject TeleportObject in GameObject.FindGameObjectsWithTag("BlueTeleport"))
             {
-                if (DestroyableObject.name == "BlueTeleport")
+                if (TeleportObject.name == "BlueTeleport")
                 {
-                    if (DestroyableObject.GetComponent<GameBlock>().BlockCoords.i == CurrentCoddyPosition.i
-                        && DestroyableObject.GetComponent<GameBlock>().BlockCoords.j == CurrentCoddyPosition.j
-                        && DestroyableObject.GetComponent<GameBlock>().BlockCoords.k == CurrentCoddyPosition.k)
+                    if (TeleportObject.GetComponent<GameBlock>().BlockCoords.i == CurrentCoddyPosition.i
+                        && TeleportObject.GetComponent<GameBlock>().BlockCoords.j == CurrentCoddyPosition.j
+                        && TeleportObject.GetComponent<GameBlock>().BlockCoords.k == CurrentCoddyPosition.k)
                     {
-                        TeleportStart = DestroyableObject;
+                        TeleportStart = TeleportObject;
                     }
                     else
                     {
-                        TeleportEnd = DestroyableObject;
+                        TeleportEnd = TeleportObject;
                         TeleportDestination = TeleportEnd.GetComponent<GameBlock>().BlockCoords;
                     }
                 }
@@ -2569,19 +2569,19 @@ public class Coddy : MonoBehaviour
             GameObject TeleportStart = null;
             GameObject TeleportEnd = null;
 
-            foreach (GameObject DestroyableObject in GameObject.FindGameObjectsWithTag("RedTeleport"))
+            foreach (GameObject TeleportObject in GameObject.FindGameObjectsWithTag("RedTeleport"))
             {
-                if (DestroyableObject.name == "RedTeleport")
+                if (TeleportObject.name == "RedTeleport")
                 {
-                    if (DestroyableObject.GetComponent<GameBlock>().BlockCoords.i == CurrentCoddyPosition.i
-                        && DestroyableObject.GetComponent<GameBlock>().BlockCoords.j == CurrentCoddyPosition.j
-                        && DestroyableObject.GetComponent<GameBlock>().BlockCoords.k == CurrentCoddyPosition.k)
+                    if (TeleportObject.GetComponent<GameBlock>().BlockCoords.i == CurrentCoddyPosition.i
+                        && TeleportObject.GetComponent<GameBlock>().BlockCoords.j == CurrentCoddyPosition.j
+                        && TeleportObject.GetComponent<GameBlock>().BlockCoords.k == CurrentCoddyPosition.k)
                     {
-                        TeleportStart = DestroyableObject;
+                        TeleportStart = TeleportObject;
                     }
                     else
                     {
-                        TeleportEnd = DestroyableObject;
+                        TeleportEnd = TeleportObject;
                         TeleportDestination = TeleportEnd.GetComponent<GameBlock>().BlockCoords;
                     }
                 }
@@ -2605,19 +2605,19 @@ public class Coddy : MonoBehaviour
             GameObject TeleportStart = null;
             GameObject TeleportEnd = null;
 
-            foreach (GameObject DestroyableObject in GameObject.FindGameObjectsWithTag("GreenTeleport"))
+            foreach (GameObject TeleportObject in GameObject.FindGameObjectsWithTag("GreenTeleport"))
             {
-                if (DestroyableObject.name == "GreenTeleport")
+                if (TeleportObject.name == "GreenTeleport")
                 {
-                    if (DestroyableObject.GetComponent<GameBlock>().BlockCoords.i == CurrentCoddyPosition.i
-                        && DestroyableObject.GetComponent<GameBlock>().BlockCoords.j == CurrentCoddyPosition.j
-                        && DestroyableObject.GetComponent<GameBlock>().BlockCoords.k == CurrentCoddyPosition.k)
+                    if (TeleportObject.GetComponent<GameBlock>().BlockCoords.i == CurrentCoddyPosition.i
+                        && TeleportObject.GetComponent<GameBlock>().BlockCoords.j == CurrentCoddyPosition.j
+                        && TeleportObject.GetComponent<GameBlock>().BlockCoords.k == CurrentCoddyPosition.k)
                     {
-                        TeleportStart = DestroyableObject;
+                        TeleportStart = TeleportObject;
                     }
                     else
                     {
-                        TeleportEnd = DestroyableObject;
+                        TeleportEnd = TeleportObject;
                         TeleportDestination = TeleportEnd.GetComponent<GameBlock>().BlockCoords;
                     }
                 }
@@ -2643,18 +2643,18 @@ public class Coddy : MonoBehaviour
                 FoundBlock.GetComponent<Animator>().Play("PushDown", 0, 0.0f);
             }
             UsePerformed = true;
-            foreach (GameObject DestroyableObject in GameObject.FindGameObjectsWithTag("BlueDoor"))
+            foreach (GameObject DoorObject in GameObject.FindGameObjectsWithTag("BlueDoor"))
             {
-                if (DestroyableObject.GetComponent<Animator>().GetBool("Openned") == false)
+                if (DoorObject.GetComponent<Animator>().GetBool("Openned") == false)
                 {
                     GetComponent<AudioSource>().loop = false;
                     GetComponent<AudioSource>().clip = ResourcesCache.DoorOpen;
                     GetComponent<AudioSource>().Play();
 
-                    DestroyableObject.GetComponent<Animator>().SetBool("Openned", true);
-                    // 160 appears to mark an opened door cell; closing writes back 16, 18 or 20
+                    DoorObject.GetComponent<Animator>().SetBool("Openned", true);
+                    // 160 marks an opened door cell; closing writes back 16, 18 or 20
                     // per colour, which ActionCreateBlock also refuses to build on.
-                    MainFlow.CurrentLevel.Map[DestroyableObject.GetComponent<GameBlock>().BlockCoords.i, DestroyableObject.GetComponent<GameBlock>().BlockCoords.j, DestroyableObject.GetComponent<GameBlock>().BlockCoords.k] = 160;
+                    MainFlow.CurrentLevel.Map[DoorObject.GetComponent<GameBlock>().BlockCoords.i, DoorObject.GetComponent<GameBlock>().BlockCoords.j, DoorObject.GetComponent<GameBlock>().BlockCoords.k] = 160;
                 }
                 else
                 {
@@ -2662,21 +2662,21 @@ public class Coddy : MonoBehaviour
                     GetComponent<AudioSource>().clip = ResourcesCache.DoorOpen;
                     GetComponent<AudioSource>().Play();
 
-                    DestroyableObject.GetComponent<Animator>().SetBool("Openned", false);
-                    MainFlow.CurrentLevel.Map[DestroyableObject.GetComponent<GameBlock>().BlockCoords.i, DestroyableObject.GetComponent<GameBlock>().BlockCoords.j, DestroyableObject.GetComponent<GameBlock>().BlockCoords.k] = 16;
+                    DoorObject.GetComponent<Animator>().SetBool("Openned", false);
+                    MainFlow.CurrentLevel.Map[DoorObject.GetComponent<GameBlock>().BlockCoords.i, DoorObject.GetComponent<GameBlock>().BlockCoords.j, DoorObject.GetComponent<GameBlock>().BlockCoords.k] = 16;
 
                     // A door closing on a character's cell kills that character.
                     if (MainFlow.BlueCoddy != null)
                     {
-                        MainFlow.BlueCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DestroyableObject.GetComponent<GameBlock>().BlockCoords);
+                        MainFlow.BlueCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DoorObject.GetComponent<GameBlock>().BlockCoords);
                     }
                     if (MainFlow.RedCoddy != null)
                     {
-                        MainFlow.RedCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DestroyableObject.GetComponent<GameBlock>().BlockCoords);
+                        MainFlow.RedCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DoorObject.GetComponent<GameBlock>().BlockCoords);
                     }
                     if (MainFlow.GreenCoddy != null)
                     {
-                        MainFlow.GreenCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DestroyableObject.GetComponent<GameBlock>().BlockCoords);
+                        MainFlow.GreenCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DoorObject.GetComponent<GameBlock>().BlockCoords);
                     }
                 }
             }
@@ -2693,16 +2693,16 @@ public class Coddy : MonoBehaviour
                 FoundBlock.GetComponent<Animator>().Play("PushDown", 0, 0.0f);
             }
             UsePerformed = true;
-            foreach (GameObject DestroyableObject in GameObject.FindGameObjectsWithTag("RedDoor"))
+            foreach (GameObject DoorObject in GameObject.FindGameObjectsWithTag("RedDoor"))
             {
-                if (DestroyableObject.GetComponent<Animator>().GetBool("Openned") == false)
+                if (DoorObject.GetComponent<Animator>().GetBool("Openned") == false)
                 {
                     GetComponent<AudioSource>().loop = false;
                     GetComponent<AudioSource>().clip = ResourcesCache.DoorOpen;
                     GetComponent<AudioSource>().Play();
 
-                    DestroyableObject.GetComponent<Animator>().SetBool("Openned", true);
-                    MainFlow.CurrentLevel.Map[DestroyableObject.GetComponent<GameBlock>().BlockCoords.i, DestroyableObject.GetComponent<GameBlock>().BlockCoords.j, DestroyableObject.GetComponent<GameBlock>().BlockCoords.k] = 160;
+                    DoorObject.GetComponent<Animator>().SetBool("Openned", true);
+                    MainFlow.CurrentLevel.Map[DoorObject.GetComponent<GameBlock>().BlockCoords.i, DoorObject.GetComponent<GameBlock>().BlockCoords.j, DoorObject.GetComponent<GameBlock>().BlockCoords.k] = 160;
                 }
                 else
                 {
@@ -2710,20 +2710,20 @@ public class Coddy : MonoBehaviour
                     GetComponent<AudioSource>().clip = ResourcesCache.DoorOpen;
                     GetComponent<AudioSource>().Play();
 
-                    DestroyableObject.GetComponent<Animator>().SetBool("Openned", false);
-                    MainFlow.CurrentLevel.Map[DestroyableObject.GetComponent<GameBlock>().BlockCoords.i, DestroyableObject.GetComponent<GameBlock>().BlockCoords.j, DestroyableObject.GetComponent<GameBlock>().BlockCoords.k] = 18;
+                    DoorObject.GetComponent<Animator>().SetBool("Openned", false);
+                    MainFlow.CurrentLevel.Map[DoorObject.GetComponent<GameBlock>().BlockCoords.i, DoorObject.GetComponent<GameBlock>().BlockCoords.j, DoorObject.GetComponent<GameBlock>().BlockCoords.k] = 18;
 
                     if (MainFlow.BlueCoddy != null)
                     {
-                        MainFlow.BlueCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DestroyableObject.GetComponent<GameBlock>().BlockCoords);
+                        MainFlow.BlueCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DoorObject.GetComponent<GameBlock>().BlockCoords);
                     }
                     if (MainFlow.RedCoddy != null)
                     {
-                        MainFlow.RedCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DestroyableObject.GetComponent<GameBlock>().BlockCoords);
+                        MainFlow.RedCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DoorObject.GetComponent<GameBlock>().BlockCoords);
                     }
                     if (MainFlow.GreenCoddy != null)
                     {
-                        MainFlow.GreenCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DestroyableObject.GetComponent<GameBlock>().BlockCoords);
+                        MainFlow.GreenCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DoorObject.GetComponent<GameBlock>().BlockCoords);
                     }
                 }
             }
@@ -2741,36 +2741,36 @@ public class Coddy : MonoBehaviour
                 FoundBlock.GetComponent<Animator>().Play("PushDown", 0, 0.0f);
             }
             UsePerformed = true;
-            foreach (GameObject DestroyableObject in GameObject.FindGameObjectsWithTag("GreenDoor"))
+            foreach (GameObject DoorObject in GameObject.FindGameObjectsWithTag("GreenDoor"))
             {
-                if (DestroyableObject.GetComponent<Animator>().GetBool("Openned") == false)
+                if (DoorObject.GetComponent<Animator>().GetBool("Openned") == false)
                 {
                     GetComponent<AudioSource>().loop = false;
                     GetComponent<AudioSource>().clip = ResourcesCache.DoorOpen;
                     GetComponent<AudioSource>().Play();
 
-                    DestroyableObject.GetComponent<Animator>().SetBool("Openned", true);
-                    MainFlow.CurrentLevel.Map[DestroyableObject.GetComponent<GameBlock>().BlockCoords.i, DestroyableObject.GetComponent<GameBlock>().BlockCoords.j, DestroyableObject.GetComponent<GameBlock>().BlockCoords.k] = 160;
+                    DoorObject.GetComponent<Animator>().SetBool("Openned", true);
+                    MainFlow.CurrentLevel.Map[DoorObject.GetComponent<GameBlock>().BlockCoords.i, DoorObject.GetComponent<GameBlock>().BlockCoords.j, DoorObject.GetComponent<GameBlock>().BlockCoords.k] = 160;
                 }
                 else
                 {
-                    DestroyableObject.GetComponent<Animator>().SetBool("Openned", false);
+                    DoorObject.GetComponent<Animator>().SetBool("Openned", false);
                     GetComponent<AudioSource>().loop = false;
                     GetComponent<AudioSource>().clip = ResourcesCache.DoorOpen;
                     GetComponent<AudioSource>().Play();
 
-                    MainFlow.CurrentLevel.Map[DestroyableObject.GetComponent<GameBlock>().BlockCoords.i, DestroyableObject.GetComponent<GameBlock>().BlockCoords.j, DestroyableObject.GetComponent<GameBlock>().BlockCoords.k] = 20;
+                    MainFlow.CurrentLevel.Map[DoorObject.GetComponent<GameBlock>().BlockCoords.i, DoorObject.GetComponent<GameBlock>().BlockCoords.j, DoorObject.GetComponent<GameBlock>().BlockCoords.k] = 20;
                     if (MainFlow.BlueCoddy != null)
                     {
-                        MainFlow.BlueCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DestroyableObject.GetComponent<GameBlock>().BlockCoords);
+                        MainFlow.BlueCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DoorObject.GetComponent<GameBlock>().BlockCoords);
                     }
                     if (MainFlow.RedCoddy != null)
                     {
-                        MainFlow.RedCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DestroyableObject.GetComponent<GameBlock>().BlockCoords);
+                        MainFlow.RedCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DoorObject.GetComponent<GameBlock>().BlockCoords);
                     }
                     if (MainFlow.GreenCoddy != null)
                     {
-                        MainFlow.GreenCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DestroyableObject.GetComponent<GameBlock>().BlockCoords);
+                        MainFlow.GreenCoddy.GetComponent<Coddy>().CheckCoddyInClosedDoor(DoorObject.GetComponent<GameBlock>().BlockCoords);
                     }
                 }
             }
@@ -3018,15 +3018,15 @@ public class Coddy : MonoBehaviour
     /// </summary>
     void CheckPickBlock()
     {
-        foreach (Transform StarObj in MainFlow.AllBlockToCreate.transform)
+        foreach (Transform BlockObj in MainFlow.AllBlockToCreate.transform)
         {
-            if (StarObj.GetComponent<BlockToCreation>().BlockPosition.i == CurrentCoddyPosition.i
-            && StarObj.GetComponent<BlockToCreation>().BlockPosition.j == CurrentCoddyPosition.j
-            && StarObj.GetComponent<BlockToCreation>().BlockPosition.k == CurrentCoddyPosition.k)
+            if (BlockObj.GetComponent<BlockToCreation>().BlockPosition.i == CurrentCoddyPosition.i
+            && BlockObj.GetComponent<BlockToCreation>().BlockPosition.j == CurrentCoddyPosition.j
+            && BlockObj.GetComponent<BlockToCreation>().BlockPosition.k == CurrentCoddyPosition.k)
             {
                 HaveTake = true;
-                StarObj.transform.parent = null;
-                StarObj.GetComponent<Animator>().SetBool("BlockTaken", true);
+                BlockObj.transform.parent = null;
+                BlockObj.GetComponent<Animator>().SetBool("BlockTaken", true);
                 GetComponent<AudioSource>().loop = false;
                 GetComponent<AudioSource>().clip = ResourcesCache.PickUp;
                 GetComponent<AudioSource>().Play();

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Has no behaviour of its own in the code shown.
+/// Has no behaviour of its own.
 /// </summary>
 public class DoorPanelBlock : MonoBehaviour {
 

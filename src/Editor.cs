@@ -77,87 +77,87 @@ public class Editor: MonoBehaviour
                     // at all.
                     if (CurrentLevel.Map[x, z, y] != -2)
                     {
-                        GameObject empty = null;
+                        GameObject prefab = null;
                         float Rotate = 0f;
 
                         switch (CurrentLevel.Map[x, z, y])
                         {
                             case -1:
                                 {
-                                    empty = EmptyBlock;
+                                    prefab = EmptyBlock;
                                 }
                                 break;
                             case 0:
                                 {
-                                    empty = ResourcesCache.SimpleBlock;
+                                    prefab = ResourcesCache.SimpleBlock;
                                 }
                                 break;
                             case 1:
                                 {
-                                    empty = ResourcesCache.SpikesBlock;
+                                    prefab = ResourcesCache.SpikesBlock;
                                 }
                                 break;
                             case 2:
                                 {
-                                    empty = ResourcesCache.A_IFBlock;
+                                    prefab = ResourcesCache.A_IFBlock;
                                 }
                                 break;
                             case 3:
                                 {
-                                    empty = ResourcesCache.B_IFBlock;
+                                    prefab = ResourcesCache.B_IFBlock;
                                 }
                                 break;
                             case 4:
                                 {
-                                    empty = ResourcesCache.BridgeBlock;
+                                    prefab = ResourcesCache.BridgeBlock;
                                 }
                                 break;
                             case 5:
                                 {
-                                    empty = ResourcesCache.SimpleBlock2;
+                                    prefab = ResourcesCache.SimpleBlock2;
                                 }
                                 break;
                             case 40:
                                 {
-                                    empty = ResourcesCache.PathlessBlock;
+                                    prefab = ResourcesCache.PathlessBlock;
                                 }
                                 break;
                             case 41:
                                 {
-                                    empty = ResourcesCache.PathlessBlock2;
+                                    prefab = ResourcesCache.PathlessBlock2;
                                 }
                                 break;
                             case 42:
                                 {
-                                    empty = ResourcesCache.PathlessBlock2;
+                                    prefab = ResourcesCache.PathlessBlock2;
                                     Rotate = 90f;
                                 }
                                 break;
                             case 43:
                                 {
-                                    empty = ResourcesCache.PathlessBlock2;
+                                    prefab = ResourcesCache.PathlessBlock2;
                                     Rotate = 180f;
                                 }
                                 break;
                             case 44:
                                 {
-                                    empty = ResourcesCache.PathlessBlock2;
+                                    prefab = ResourcesCache.PathlessBlock2;
                                     Rotate = 270f;
                                 }
                                 break;
                             case 45:
                                 {
-                                    empty = ResourcesCache.PathlessBlock3;
+                                    prefab = ResourcesCache.PathlessBlock3;
                                 }
                                 break;
                             case 46:
                                 {
-                                    empty = ResourcesCache.PathlessBlock4;
+                                    prefab = ResourcesCache.PathlessBlock4;
                                 }
                                 break;
                             case 47:
                                 {
-                                    empty = ResourcesCache.PathlessBlock5;
+                                    prefab = ResourcesCache.PathlessBlock5;
                                 }
                                 break;
                             // Codes 50, 51 and 52 all instantiate the same ElectroBlock prefab.
@@ -165,109 +165,109 @@ public class Editor: MonoBehaviour
                             // EditingBlock.BlockType, not through the object that is spawned.
                             case 50:
                                 {
-                                    empty = ResourcesCache.ElectroBlock;
+                                    prefab = ResourcesCache.ElectroBlock;
                                 }
                                 break;
                             case 51:
                                 {
-                                    empty = ResourcesCache.ElectroBlock;
+                                    prefab = ResourcesCache.ElectroBlock;
                                 }
                                 break;
                             case 52:
                                 {
-                                    empty = ResourcesCache.ElectroBlock;
+                                    prefab = ResourcesCache.ElectroBlock;
                                 }
                                 break;
                             case 70:
                                 {
-                                    empty = ResourcesCache.BluePanel;
+                                    prefab = ResourcesCache.BluePanel;
                                 }
                                 break;
                             case 71:
                                 {
-                                    empty = ResourcesCache.RedPanel;
+                                    prefab = ResourcesCache.RedPanel;
                                 }
                                 break;
                             case 72:
                                 {
-                                    empty = ResourcesCache.GreenPanel;
+                                    prefab = ResourcesCache.GreenPanel;
                                 }
                                 break;
                             case 10:
                                 {
-                                    empty = ResourcesCache.BlueTeleport;
+                                    prefab = ResourcesCache.BlueTeleport;
                                 }
                                 break;
                             case 11:
                                 {
-                                    empty = ResourcesCache.RedTeleport;
+                                    prefab = ResourcesCache.RedTeleport;
                                 }
                                 break;
                             case 12:
                                 {
-                                    empty = ResourcesCache.GreenTeleport;
+                                    prefab = ResourcesCache.GreenTeleport;
                                 }
                                 break;
                             case 13:
                                 {
-                                    empty = ResourcesCache.BreakPointBlock;
+                                    prefab = ResourcesCache.BreakPointBlock;
                                 }
                                 break;
                             case 15:
                                 {
-                                    empty = ResourcesCache.BlueDoorButton;
+                                    prefab = ResourcesCache.BlueDoorButton;
                                 }
                                 break;
                             case 16:
                                 {
-                                    empty = ResourcesCache.BlueDoor;
+                                    prefab = ResourcesCache.BlueDoor;
                                 }
                                 break;
                             case 17:
                                 {
-                                    empty = ResourcesCache.RedDoorButton;
+                                    prefab = ResourcesCache.RedDoorButton;
                                 }
                                 break;
                             case 18:
                                 {
-                                    empty = ResourcesCache.RedDoor;
+                                    prefab = ResourcesCache.RedDoor;
                                 }
                                 break;
                             case 19:
                                 {
-                                    empty = ResourcesCache.GreenDoorButton;
+                                    prefab = ResourcesCache.GreenDoorButton;
                                 }
                                 break;
                             case 20:
                                 {
-                                    empty = ResourcesCache.GreenDoor;
+                                    prefab = ResourcesCache.GreenDoor;
                                 }
                                 break;
                             case 100:
                                 {
-                                    empty = ResourcesCache.BlueFinishBlock;
+                                    prefab = ResourcesCache.BlueFinishBlock;
                                 }
                                 break;
                             case 101:
                                 {
-                                    empty = ResourcesCache.RedFinishBlock;
+                                    prefab = ResourcesCache.RedFinishBlock;
                                 }
                                 break;
                             case 102:
                                 {
-                                    empty = ResourcesCache.GreenFinishBlock;
+                                    prefab = ResourcesCache.GreenFinishBlock;
                                 }
                                 break;
                         }
                         // Any code the switch does not list, including a corrupted value from a
                         // loaded file, is shown with ErrorBlock instead of being skipped. This
                         // keeps the cell visible and selectable in the editor.
-                        if (empty == null)
+                        if (prefab == null)
                         {
-                            empty = ErrorBlock;
+                            prefab = ErrorBlock;
                         }
 
-                        if (empty != null)
+                        if (prefab != null)
                         {
                             // Only the pathless 2 variants (42, 43 and 44) set a rotation. They
                             // all reuse the same prefab, so the rotation alone tells them apart in
@@ -281,7 +281,7 @@ public class Editor: MonoBehaviour
                             // vertically, measured from GeneratedLevelStartPos. For example, x=2,
                             // z=3, y=1 gives (-17.7+7, -3.646903+1.8, -17.7+10.5) = (-10.7,
                             // -1.846903, -7.2).
-                            GameObject created = Instantiate(empty, new Vector3(this.GeneratedLevelStartPos.x + (x * 3.5f), this.GeneratedLevelStartPos.y + (y * 1.8f), this.GeneratedLevelStartPos.z + (z * 3.5f)), rot) as GameObject;
+                            GameObject created = Instantiate(prefab, new Vector3(this.GeneratedLevelStartPos.x + (x * 3.5f), this.GeneratedLevelStartPos.y + (y * 1.8f), this.GeneratedLevelStartPos.z + (z * 3.5f)), rot) as GameObject;
                             created.transform.parent = this.transform;
 
                             //ГАСИМ ЛИШНИЕ КОМПОНЕНТЫ
@@ -408,182 +408,182 @@ public class Editor: MonoBehaviour
 
         if (CurrentLevel.Map[CreatedCoords.i, CreatedCoords.j, CreatedCoords.k] != -2)
         {
-            GameObject empty = null;
+            GameObject prefab = null;
             float Rotate = 0f;
 
             switch (CurrentLevel.Map[CreatedCoords.i, CreatedCoords.j, CreatedCoords.k])
             {
                 case -1:
                     {
-                        empty = EmptyBlock;
+                        prefab = EmptyBlock;
                     }
                     break;
                 case 0:
                     {
-                        empty = ResourcesCache.SimpleBlock;
+                        prefab = ResourcesCache.SimpleBlock;
                     }
                     break;
                 case 1:
                     {
-                        empty = ResourcesCache.SpikesBlock;
+                        prefab = ResourcesCache.SpikesBlock;
                     }
                     break;
                 case 2:
                     {
-                        empty = ResourcesCache.A_IFBlock;
+                        prefab = ResourcesCache.A_IFBlock;
                     }
                     break;
                 case 3:
                     {
-                        empty = ResourcesCache.B_IFBlock;
+                        prefab = ResourcesCache.B_IFBlock;
                     }
                     break;
                 case 4:
                     {
-                        empty = ResourcesCache.BridgeBlock;
+                        prefab = ResourcesCache.BridgeBlock;
                     }
                     break;
                 case 5:
                     {
-                        empty = ResourcesCache.SimpleBlock2;
+                        prefab = ResourcesCache.SimpleBlock2;
                     }
                     break;
                 case 40:
                     {
-                        empty = ResourcesCache.PathlessBlock;
+                        prefab = ResourcesCache.PathlessBlock;
                     }
                     break;
                 case 41:
                     {
-                        empty = ResourcesCache.PathlessBlock2;
+                        prefab = ResourcesCache.PathlessBlock2;
                     }
                     break;
                 case 42:
                     {
-                        empty = ResourcesCache.PathlessBlock2;
+                        prefab = ResourcesCache.PathlessBlock2;
                         Rotate = 90f;
                     }
                     break;
                 case 43:
                     {
-                        empty = ResourcesCache.PathlessBlock2;
+                        prefab = ResourcesCache.PathlessBlock2;
                         Rotate = 180f;
                     }
                     break;
                 case 44:
                     {
-                        empty = ResourcesCache.PathlessBlock2;
+                        prefab = ResourcesCache.PathlessBlock2;
                         Rotate = 270f;
                     }
                     break;
                 case 45:
                     {
-                        empty = ResourcesCache.PathlessBlock3;
+                        prefab = ResourcesCache.PathlessBlock3;
                     }
                     break;
                 case 46:
                     {
-                        empty = ResourcesCache.PathlessBlock4;
+                        prefab = ResourcesCache.PathlessBlock4;
                     }
                     break;
                 case 47:
                     {
-                        empty = ResourcesCache.PathlessBlock5;
+                        prefab = ResourcesCache.PathlessBlock5;
                     }
                     break;
                 case 50:
                     {
-                        empty = ResourcesCache.ElectroBlock;
+                        prefab = ResourcesCache.ElectroBlock;
                     }
                     break;
                 case 51:
                     {
-                        empty = ResourcesCache.ElectroBlock;
+                        prefab = ResourcesCache.ElectroBlock;
                     }
                     break;
                 case 52:
                     {
-                        empty = ResourcesCache.ElectroBlock;
+                        prefab = ResourcesCache.ElectroBlock;
                     }
                     break;
                 case 70:
                     {
-                        empty = ResourcesCache.BluePanel;
+                        prefab = ResourcesCache.BluePanel;
                     }
                     break;
                 case 71:
                     {
-                        empty = ResourcesCache.RedPanel;
+                        prefab = ResourcesCache.RedPanel;
                     }
                     break;
                 case 72:
                     {
-                        empty = ResourcesCache.GreenPanel;
+                        prefab = ResourcesCache.GreenPanel;
                     }
                     break;
                 case 10:
                     {
-                        empty = ResourcesCache.BlueTeleport;
+                        prefab = ResourcesCache.BlueTeleport;
                     }
                     break;
                 case 11:
                     {
-                        empty = ResourcesCache.RedTeleport;
+                        prefab = ResourcesCache.RedTeleport;
                     }
                     break;
                 case 12:
                     {
-                        empty = ResourcesCache.GreenTeleport;
+                        prefab = ResourcesCache.GreenTeleport;
                     }
                     break;
                 case 13:
                     {
-                        empty = ResourcesCache.BreakPointBlock;
+                        prefab = ResourcesCache.BreakPointBlock;
                     }
                     break;
                 case 15:
                     {
-                        empty = ResourcesCache.BlueDoorButton;
+                        prefab = ResourcesCache.BlueDoorButton;
                     }
                     break;
                 case 16:
                     {
-                        empty = ResourcesCache.BlueDoor;
+                        prefab = ResourcesCache.BlueDoor;
                     }
                     break;
                 case 17:
                     {
-                        empty = ResourcesCache.RedDoorButton;
+                        prefab = ResourcesCache.RedDoorButton;
                     }
                     break;
                 case 18:
                     {
-                        empty = ResourcesCache.RedDoor;
+                        prefab = ResourcesCache.RedDoor;
                     }
                     break;
                 case 19:
                     {
-                        empty = ResourcesCache.GreenDoorButton;
+                        prefab = ResourcesCache.GreenDoorButton;
                     }
                     break;
                 case 20:
                     {
-                        empty = ResourcesCache.GreenDoor;
+                        prefab = ResourcesCache.GreenDoor;
                     }
                     break;
                 case 100:
                     {
-                        empty = ResourcesCache.BlueFinishBlock;
+                        prefab = ResourcesCache.BlueFinishBlock;
                     }
                     break;
                 case 101:
                     {
-                        empty = ResourcesCache.RedFinishBlock;
+                        prefab = ResourcesCache.RedFinishBlock;
                     }
                     break;
                 case 102:
                     {
-                        empty = ResourcesCache.GreenFinishBlock;
+                        prefab = ResourcesCache.GreenFinishBlock;
                     }
                     break;
             }
@@ -595,7 +595,7 @@ public class Editor: MonoBehaviour
                 rot = Quaternion.Euler(0f, Rotate, 0f);
             }
             
-            GameObject created = Instantiate(empty, new Vector3(this.GeneratedLevelStartPos.x + (CreatedCoords.i * 3.5f), this.GeneratedLevelStartPos.y + (CreatedCoords.k * 1.8f), this.GeneratedLevelStartPos.z + (CreatedCoords.j * 3.5f)), rot) as GameObject;
+            GameObject created = Instantiate(prefab, new Vector3(this.GeneratedLevelStartPos.x + (CreatedCoords.i * 3.5f), this.GeneratedLevelStartPos.y + (CreatedCoords.k * 1.8f), this.GeneratedLevelStartPos.z + (CreatedCoords.j * 3.5f)), rot) as GameObject;
             // The block is parented under this editor so that FoundBlockByCoord, which walks only
             // direct children, can find it.
             created.transform.parent = this.transform;

@@ -39,7 +39,7 @@ public class GPSButton : MonoBehaviour {
                     CurrentAudioSource.PlayOneShot(ResourcesCache.Click);
                 }
 
-                // The Clicked flag stays set until ClickedRelease clears it, presumably from an
+                // The Clicked flag stays set until ClickedRelease clears it from an
                 // animation event.
                 GetComponent<Animator>().SetBool("Clicked", true);
                 ParentObject.TryConnectedGPS();

@@ -637,10 +637,10 @@ public class GameFlow : MonoBehaviour {
 	}
 	public void DeleteCreatedBlocks(){
 		foreach (GameObject RemoveObject in GameObject.FindGameObjectsWithTag ("MyCreatedBlock")) {
-			MapCoords RemovedStarCoords = RemoveObject.GetComponent<GameBlock> ().BlockCoords;
+			MapCoords RemovedBlockCoords = RemoveObject.GetComponent<GameBlock> ().BlockCoords;
 			// Blocks created by the player are removed from the map (-2) as well as from the
 			// scene.
-			CurrentLevel.Map [RemovedStarCoords.i, RemovedStarCoords.j, RemovedStarCoords.k] = -2;
+			CurrentLevel.Map [RemovedBlockCoords.i, RemovedBlockCoords.j, RemovedBlockCoords.k] = -2;
 			Destroy (RemoveObject);
 		}
 	}
@@ -801,10 +801,10 @@ public class GameFlow : MonoBehaviour {
 		}
 		
 		var Bridges = GameObject.FindGameObjectsWithTag("BridgeBlock");
-		foreach (GameObject bridges in Bridges) {
-			bridges.GetComponent<Animator>().SetBool("BridgeOpen",false);
-			CurrentLevel.Map[bridges.GetComponent<GameBlock>().BlockCoords.i,bridges.GetComponent<GameBlock>().BlockCoords.j,bridges.GetComponent<GameBlock>().BlockCoords.k] = 4;
-			bridges.GetComponent<BridgeBlock>().BridgeEnter = false;
+		foreach (GameObject MBridge in Bridges) {
+			MBridge.GetComponent<Animator>().SetBool("BridgeOpen",false);
+			CurrentLevel.Map[MBridge.GetComponent<GameBlock>().BlockCoords.i,MBridge.GetComponent<GameBlock>().BlockCoords.j,MBridge.GetComponent<GameBlock>().BlockCoords.k] = 4;
+			MBridge.GetComponent<BridgeBlock>().BridgeEnter = false;
 		}
 	}
 		public void CheckWinConditions() {
